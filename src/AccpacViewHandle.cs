@@ -1,0 +1,131 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace DownloadRates
+{
+    public class AccpacViewHandle
+    {
+        private readonly string _viewId;
+        private AccpacCOMAPI.AccpacView _view;
+
+        public AccpacViewHandle(string viewId)
+        {
+            // A null viewId throws here. The trimmed ID is also what Composites compares against.
+            _viewId = viewId.Trim();
+        }
+
+        public AccpacCOMAPI.AccpacView View => _view;
+
+        public void Open(AccpacCOMAPI.AccpacDBLink link)
+        {
+            link.OpenView(_viewId, out _view);
+        }
+
+        /// <summary>
+        /// Does nothing unless the view is open. CSCRH and CSCRD are composed with each other, so
+        /// header and detail changes are written together.
+        /// </summary>
+        public void Compose(params AccpacViewHandle[] views)
+        {
+            if (View != null && views != null)
+            {
+                var v = View;
+                var c = Composites(views);
+                v.Compose(ref c);
+            }
+        }
+
+        public void Close()
+        {
+            if (View == null) return;
+            _view.Close();
+            Marshal.FinalReleaseComObject(_view);
+            _view = null;
+        }
+
+        /// <summary>
+        /// Builds an array aligned with the view's composite-name list. Each slot holds the
+        /// matching open view, or null when none of the given views has that ID.
+        /// </summary>
+        private object Composites(params AccpacViewHandle [] views)
+        {
+            var n = View.CompositeNames;
+            if (n == null) return null;
+            if (n.Count < 1) return null;
+            var sv = new object[n.Count];
+            for (var i = 0; i < n.Count; i++)
+            {
+                sv[i] = null;
+                foreach (var vi in views)
+                {
+                    var s = n.Item(i).Trim();
+                    if (!vi.View.ViewID.Trim().Equals(s)) continue;
+                    sv[i] = vi.View;
+                    break;
+                }
+            }
+
+            var o = sv;
+            // The COM name list is released before returning, and the array holds only views the
+            // caller already owns.
+            Marshal.FinalReleaseComObject(n);
+            return o;
+        }
+
+        public object GetValue(int idx)
+        {
+            return Field(idx).Value;
+        }
+
+        public bool Read()
+        {
+            return View.Read();
+        }
+
+        public void Browse(string filter, bool ascending)
+        {
+            View.Browse(filter, ascending);
+        }
+
+        public bool Fetch()
+        {
+            return View.Fetch();
+        }
+
+        public void RecordClear()
+        {
+            View.RecordClear();
+        }
+
+        public void Insert()
+        {
+            View.Insert();
+        }
+
+        public void Update()
+        {
+            View.Update();
+        }
+
+        public void Process()
+        {
+            View.Process();
+        }
+
+        public bool UnpostedRevisions => View.UnpostedRevisions;
+
+        public AccpacCOMAPI.AccpacViewField Field(int idx)
+        {
+            return View.Fields.get_FieldByID(idx);
+        }
+
+        /// <summary>
+        /// The finalizer closes the COM view if Close was never called. Close nulls the field, so
+        /// calling it a second time does nothing.
+        /// </summary>
+        ~AccpacViewHandle()
+        {
+            Close();
+        }
+    }
+}
