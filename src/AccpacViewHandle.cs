@@ -39,7 +39,7 @@ namespace DownloadRates
         {
             if (View == null) return;
             _view.Close();
-            Marshal.FinalReleaseComObject(_view);
+            if (Marshal.IsComObject(_view)) Marshal.FinalReleaseComObject(_view);
             _view = null;
         }
 
@@ -68,8 +68,13 @@ namespace DownloadRates
             var o = sv;
             // The COM name list is released before returning, and the array holds only views the
             // caller already owns.
-            Marshal.FinalReleaseComObject(n);
+            if (Marshal.IsComObject(n)) Marshal.FinalReleaseComObject(n);
             return o;
+        }
+
+        public void PutValue(int idx, object value, bool verify)
+        {
+            Field(idx).SetValue(value, verify);
         }
 
         public object GetValue(int idx)

@@ -36,7 +36,7 @@ namespace DownloadRates
             Functional = string.Empty;
             Source = string.Empty;
             // The rate type default comes from application settings, not from a literal.
-            Ratetype = Settings.Default.DEFAULT_RATE_TYPE;
+            Ratetype = Properties.Settings.Default.DEFAULT_RATE_TYPE;
             AverageRatetype = string.Empty;
             Userate = UseRate.Bid;
             Adjustment = 0;

@@ -52,7 +52,7 @@ namespace DownloadRates
             object[] retn = compArr;
             // The name collection is a COM object; releasing it here frees it without waiting for
             // garbage collection.
-            Marshal.FinalReleaseComObject(compositeNames);
+            if (Marshal.IsComObject(compositeNames)) Marshal.FinalReleaseComObject(compositeNames);
             compositeNames = null;
             return retn;
         }
@@ -89,7 +89,7 @@ namespace DownloadRates
             finally
             {
                 // Runs on success and on failure, so the key's COM object is released either way.
-                Marshal.FinalReleaseComObject(vKey);
+                if (Marshal.IsComObject(vKey)) Marshal.FinalReleaseComObject(vKey);
             }
         }
     }

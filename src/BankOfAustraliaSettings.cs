@@ -1,0 +1,316 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Xml;
+using System.Xml.Serialization;
+
+namespace DownloadRates
+{
+    /// <summary>
+    /// The Reserve Bank of Australia's exchange-rate feed, in the same RSS-CB layout as the Bank of
+    /// Canada's and read the same way, with AUD as the home currency.
+    /// </summary>
+    public class BankOfAustraliaSettings
+    {
+        string _url;
+        /// <summary>
+        /// Home currency of this bank, used as the pivot for cross rates.
+        /// </summary>
+        private const string CB_CURRENCY = "AUD";
+
+        public BankOfAustraliaSettings()
+        {
+            Url = Properties.Settings.Default.DEFAULT_BANK_OF_AUSTRALIA_URL;
+        }
+
+        [XmlElement("URL")]
+        public string Url
+        {
+            get { return _url; }
+            set
+            {
+                SetChanged(_url != value);
+                _url = value;
+            }
+        }
+
+        private static string DownloadLogFile
+        {
+            get { return Path.Combine(Settings.ApplicationLogFolder, "BankOfAustralia.log"); }
+        }
+
+        private static string SessionLogFile
+        {
+            get { return Path.Combine(Settings.ApplicationLogFolder, "BankOfAustraliaSession.log"); }
+        }
+
+        private static void DeleteFile(string path)
+        {
+            try
+            {
+                File.Delete(path);
+            }
+            catch
+            {
+            }
+        }
+
+        private List<CbRate> DownloadRates(Logging log, string sRateSource)
+        {
+            int nestLevel = log.Nesting;
+            try
+            {
+                List<CbRate> rates = new List<CbRate>();
+
+                log.Nesting++;
+                Chilkat.Http http = new Chilkat.Http {UserAgent = "curl"};
+                XmlDocument doc = new XmlDocument();
+
+                int errorTry = 0;
+                DeleteFile(DownloadLogFile);
+                DeleteFile(SessionLogFile);
+                http.DebugLogFilePath = DownloadLogFile;
+                http.SessionLogFilename = SessionLogFile;
+                http.VerboseLogging = true;
+
+                while (!log.CancelButtonPressed)
+                {
+                    try
+                    {
+                        string responseDoc = http.QuickGetStr(Url);
+                        if (!http.LastMethodSuccess)
+                        {
+                            throw new Exception(string.Format("Request failed. Error Code={0}",
+                                                              http.ConnectFailReason));
+                        }
+                        doc.LoadXml(responseDoc);
+                        break;
+                    }
+                    catch (Exception e)
+                    {
+                        errorTry++;
+                        log.Append("Download rates from " + sRateSource + " failed. Error=" + e.Message, EventLogEntryType.Warning);
+                        if (!log.BinaryExponentialBackoff(errorTry))
+                        {
+                            log.Append("See log file '" + http.DebugLogFilePath + "' for details.");
+                            return null;
+                        }
+                    }
+                }
+                if (log.CancelButtonPressed)
+                    return null;
+
+                XmlNode node = doc.DocumentElement;
+                if (node == null)
+                {
+                    log.Nesting = nestLevel;
+                    log.Append("There were no rates downloaded " + sRateSource + ".");
+                    return null;
+                }
+
+                // item, then cb:statistics, then cb:exchangeRate, then value, currencies and period.
+                foreach (XmlNode item in node.ChildNodes)
+                {
+                    if (!item.Name.Equals("item", StringComparison.InvariantCultureIgnoreCase))
+                        continue;
+
+                    foreach (XmlNode node1 in item.ChildNodes)
+                    {
+                        if (!node1.Name.Equals("cb:statistics", StringComparison.InvariantCultureIgnoreCase))
+                            continue;
+
+                        foreach (XmlNode node2 in node1.ChildNodes)
+                        {
+                            if (!node2.Name.Equals("cb:exchangeRate", StringComparison.InvariantCultureIgnoreCase))
+                                continue;
+
+                            CbRate r = new CbRate();
+                            foreach (XmlNode node3 in node2.ChildNodes)
+                            {
+                                switch (node3.Name.ToLower())
+                                {
+                                    case "cb:value":
+                                        r.Rate = Convert.ToDecimal(node3.ChildNodes[0].Value, CultureInfo.InvariantCulture);
+                                        break;
+                                    case "cb:basecurrency":
+                                        r.Source = node3.ChildNodes[0].Value;
+                                        if (r.Source.Length > 3)
+                                            r.Source = r.Source.Substring(0, 3);
+                                        break;
+                                    case "cb:targetcurrency":
+                                        r.Functional = node3.ChildNodes[0].Value;
+                                        if (r.Functional.Length > 3)
+                                            r.Functional = r.Functional.Substring(0, 3);
+                                        break;
+                                    case "cb:observationperiod":
+                                        r.RateDate = Convert.ToDateTime(node3.ChildNodes[0].Value, CultureInfo.InvariantCulture);
+                                        break;
+                                }
+                            }
+
+                            if (r.Rate != 0)
+                                rates.Add(r);
+                        }
+                    }
+                }
+
+                return rates;
+            }
+            catch (Exception e)
+            {
+                log.Append("Download rates from " + sRateSource + " failed. Error=" + e.Message, EventLogEntryType.Error);
+                return null;
+            }
+            finally
+            {
+                log.Nesting = nestLevel;
+            }
+        }
+
+        private static AccpacRate NewRate(string source, CbRate item, decimal spread)
+        {
+            return new AccpacRate {Source = source, ActualRate = item.Rate, Date = item.RateDate, Spread = spread};
+        }
+
+        /// <summary>
+        /// Direct pair, then reversed pair, then a cross rate through the home currency, as the Bank
+        /// of Canada's rates are read. Returns null when no rate is found.
+        /// </summary>
+        private static List<AccpacRate> GetRates(string functional, string source, decimal spread, decimal adjustment, List<CbRate> cbRates, Logging log)
+        {
+            List<AccpacRate> ret = new List<AccpacRate>();
+
+            if (functional.Equals(CB_CURRENCY) || source.Equals(CB_CURRENCY))
+            {
+                foreach (CbRate item in cbRates)
+                {
+                    if (item.Functional.Equals(functional, StringComparison.InvariantCultureIgnoreCase) &&
+                        item.Source.Equals(source, StringComparison.InvariantCultureIgnoreCase))
+                    {
+                        AccpacRate r = NewRate(item.Source, item, spread);
+                        r.InvertRate = true;
+                        r.Adjustment = adjustment;
+                        ret.Add(r);
+                    }
+                }
+
+                if (ret.Count > 0)
+                    return ret;
+
+                foreach (CbRate item in cbRates)
+                {
+                    if (item.Functional.Equals(source, StringComparison.InvariantCultureIgnoreCase) &&
+                        item.Source.Equals(functional, StringComparison.InvariantCultureIgnoreCase))
+                    {
+                        AccpacRate r = NewRate(item.Functional, item, spread);
+                        r.Adjustment = adjustment;
+                        ret.Add(r);
+                    }
+                }
+
+                if (ret.Count > 0)
+                    return ret;
+
+                log.Append(string.Format(Properties.Resources.MSG_CANNOT_DOWNLOAD_RATE, source, functional), EventLogEntryType.Warning);
+                return null;
+            }
+
+            // Cross rate: the home-to-functional leg inverted, times the home-to-source leg.
+            List<AccpacRate> r1 = new List<AccpacRate>();
+            List<AccpacRate> r2 = new List<AccpacRate>();
+            foreach (CbRate item in cbRates)
+            {
+                if (!item.Source.Equals(CB_CURRENCY, StringComparison.InvariantCultureIgnoreCase))
+                    continue;
+                if (item.Functional.Equals(functional, StringComparison.InvariantCultureIgnoreCase))
+                {
+                    AccpacRate r = NewRate(source, item, spread);
+                    r.InvertRate = true;
+                    r1.Add(r);
+                }
+                if (item.Functional.Equals(source, StringComparison.InvariantCultureIgnoreCase))
+                    r2.Add(NewRate(source, item, spread));
+            }
+
+            if (r1.Count < 1 || r2.Count < 1)
+            {
+                log.Append(string.Format(Properties.Resources.MSG_CANNOT_TRIANGULATE, source, functional));
+                return null;
+            }
+
+            foreach (AccpacRate yr in r1)
+            {
+                foreach (AccpacRate mp in r2)
+                {
+                    if (!yr.Date.Equals(mp.Date))
+                        continue;
+
+                    AccpacRate x = new AccpacRate
+                    {
+                        Source = source,
+                        ActualRate = yr.Rate * mp.Rate,
+                        Date = yr.Date,
+                        Spread = spread
+                    };
+                    x.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE1, yr.FormattedRate, CB_CURRENCY,
+                                            functional));
+                    x.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE2,
+                                            mp.FormattedRate, mp.Source, CB_CURRENCY, x.FormattedRate, source, functional));
+                    x.Adjustment = adjustment;
+                    ret.Add(x);
+                    break;
+                }
+            }
+
+            return ret.Count > 0 ? ret : null;
+        }
+
+        /// <summary>
+        /// Disabled pairs and pairs without rates are skipped. Returns null if nothing at all was
+        /// produced.
+        /// </summary>
+        public List<AccpacRateTable> Download(List<CurrencyRate> currencyRates, Logging log, string sRateSource)
+        {
+            List<CbRate> cbRates = DownloadRates(log, sRateSource);
+            if (cbRates == null)
+                return null;
+
+            List<AccpacRateTable> tables = new List<AccpacRateTable>();
+            foreach (CurrencyRate r in currencyRates)
+            {
+                if (!r.Enabled)
+                    continue;
+
+                List<AccpacRate> rates = GetRates(r.Functional, r.Source, r.Spread, r.Adjustment, cbRates, log);
+                if (rates == null || rates.Count <= 0)
+                    continue;
+
+                tables.Add(new AccpacRateTable
+                {
+                    Functional = r.Functional,
+                    RateOperator = AccpacRateTable.RateOperators.Multiply,
+                    Description = Properties.Resources.BANK_OF_AUSTRALIA_RATE_TABLE_DESCRIPTION,
+                    RateSource = Properties.Resources.BANK_OF_AUSTRALIA_RATE_SOURCE,
+                    Matching = AccpacRateTable.DateMatching.Exact,
+                    RateType = r.Ratetype,
+                    Rates = rates
+                });
+            }
+
+            return tables.Count > 0 ? tables : null;
+        }
+
+        [XmlIgnore]
+        public bool Changed { get; set; }
+
+        private void SetChanged(bool bChanged)
+        {
+            if (!bChanged)
+                return;
+
+            Changed = true;
+        }
+    }
+}
