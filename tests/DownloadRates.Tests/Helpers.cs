@@ -177,19 +177,21 @@ namespace DownloadRates.Tests
         public static void Set(object target, string name, object value) => target.GetType().GetField(name, Any).SetValue(target, value);
 
         /// <summary>
-        /// A Form1 whose load checks are not run (Load, Activated and Shown are detached), with the
-        /// currency list read from Currencies.xml beside the tests.
+        /// A Form1 shown without its load checks and closing handlers (Load, Activated, Shown,
+        /// FormClosing and FormClosed are detached), with the currency list read from Currencies.xml
+        /// beside the tests.
         /// </summary>
         public static Form1 NewForm()
         {
             var form = new Form1();
-            foreach (var name in new[] {"Load", "Activated", "Shown"})
+            foreach (var name in new[] {"Load", "Activated", "Shown", "FormClosing", "FormClosed"})
             {
-                var handler = Delegate.CreateDelegate(typeof(EventHandler), form, "Form1_" + name);
+                var handler = Delegate.CreateDelegate(typeof(Form).GetEvent(name).EventHandlerType, form, "Form1_" + name);
                 typeof(Form).GetEvent(name).RemoveEventHandler(form, handler);
             }
             using (var reader = new StreamReader(Path.Combine(Sage.Here, "Currencies.xml")))
                 Set(form, "_currencyList", new XmlSerializer(typeof(CurrencyList)).Deserialize(reader));
+            form.Show();
             return form;
         }
 
