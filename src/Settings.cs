@@ -512,6 +512,18 @@ namespace DownloadRates
                 {
                     return true;
                 }
+                if ((MonetaryAuthorityOfSingapore != null) && MonetaryAuthorityOfSingapore.Changed)
+                {
+                    return true;
+                }
+                if ((APILayer != null) && APILayer.Changed)
+                {
+                    return true;
+                }
+                if ((BankAlMaghrib != null) && BankAlMaghrib.Changed)
+                {
+                    return true;
+                }
                 if (CurrencyRates != null)
                 {
                     foreach (var rate in CurrencyRates)
@@ -548,6 +560,18 @@ namespace DownloadRates
                     if (BankOfAustralia != null)
                     {
                         BankOfAustralia.Changed = false;
+                    }
+                    if (MonetaryAuthorityOfSingapore != null)
+                    {
+                        MonetaryAuthorityOfSingapore.Changed = false;
+                    }
+                    if (APILayer != null)
+                    {
+                        APILayer.Changed = false;
+                    }
+                    if (BankAlMaghrib != null)
+                    {
+                        BankAlMaghrib.Changed = false;
                     }
                     if (CurrencyRates != null)
                     {

@@ -89,15 +89,15 @@ namespace DownloadRates.Tests
         [Fact]
         public void ClosingWithUnsavedChangesAsksToSave()
         {
-            var file = SettingsFile(new Settings());
+            var file = SettingsFile(new Settings {Provider = Settings.RateProviders.APILayer});
             Open(file);
             File.Delete(file);
-            _form.txtTaskName.Text = "Changed";
+            _form.txtCurrencyLayerAPIAccessKey.Text = "Changed";
             var args = new FormClosingEventArgs(CloseReason.UserClosing, false);
             var asked = Ui.Answer(DialogResult.Yes, () => Ui.Call(_form, "Form1_FormClosing", _form, args));
             Assert.Equal(new[] {"Do you want to save the changes to " + file + "?"}, asked);
             Assert.False(args.Cancel);
-            Assert.Contains("<JOBNAME>Changed</JOBNAME>", File.ReadAllText(file));
+            Assert.Contains("<APIACCESSKEY>Changed</APIACCESSKEY>", File.ReadAllText(file));
         }
 
         [Fact]
