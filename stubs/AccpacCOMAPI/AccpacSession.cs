@@ -44,12 +44,13 @@ namespace AccpacCOMAPI
         public void Clear() => _errors.Clear();
 
         /// <summary>
-        /// Records the error and throws it, as the COM API does for a failed call.
+        /// Records the error in the list and gives the exception to throw, as the COM API does for a
+        /// failed call: the list says why.
         /// </summary>
         internal Exception Raise(string description)
         {
             _errors.Add(new AccpacError(description));
-            return new COMException(description);
+            return new COMException("The Sage 300 call failed.");
         }
     }
 
