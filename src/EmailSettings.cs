@@ -186,9 +186,10 @@ namespace DownloadRates
         public bool Send(Logging log, bool test, out bool usedStarttls, string subject)
         {
             usedStarttls = false;
+            var body = test ? Body : log.Text;
             try
             {
-                Send(EnableSsl, test ? Body : log.Text, subject);
+                Send(EnableSsl, body, subject);
                 return true;
             }
             catch (Exception ex)
@@ -197,7 +198,7 @@ namespace DownloadRates
                 {
                     try
                     {
-                        Send(false, test ? Body : log.Text, subject);
+                        Send(false, body, subject);
                         usedStarttls = true;
                         return true;
                     }

@@ -314,6 +314,15 @@ namespace AccpacCOMAPI
 
         private IEnumerable<XElement> Rows => Database.Elements(_definition.Table);
 
+        /// <summary>
+        /// The stored record, or for a detail view also the pending one, that has the key fields' key.
+        /// </summary>
+        private XElement Find()
+        {
+            var pending = _header != null ? _header._pending : new List<XElement>();
+            return Rows.Concat(pending).FirstOrDefault(KeyMatches);
+        }
+
         private void Load(XElement row)
         {
             foreach (var field in _fields)
@@ -334,8 +343,7 @@ namespace AccpacCOMAPI
         /// </summary>
         public bool Read()
         {
-            var pending = _header != null ? _header._pending : new List<XElement>();
-            var row = Rows.Concat(pending).FirstOrDefault(KeyMatches);
+            var row = Find();
             if (row == null) return false;
             Load(row);
             return true;
@@ -366,7 +374,7 @@ namespace AccpacCOMAPI
         public void Insert()
         {
             CheckWritable();
-            if (Read()) throw Session.Errors.Raise(_definition.Table + " record already exists.");
+            if (Find() != null) throw Session.Errors.Raise(_definition.Table + " record already exists.");
             if (_header != null)
             {
                 _header._pending.Add(Row());
