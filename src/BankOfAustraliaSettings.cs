@@ -9,8 +9,8 @@ using System.Xml.Serialization;
 namespace DownloadRates
 {
     /// <summary>
-    /// The Reserve Bank of Australia's exchange-rate feed, in the same RSS-CB layout as the Bank of
-    /// Canada's and read the same way, with AUD as the home currency.
+    /// The Reserve Bank of Australia's exchange-rate feed (RSS-CB 1.2), with AUD as the home
+    /// currency. Each value is units of the target currency for one Australian dollar.
     /// </summary>
     public class BankOfAustraliaSettings
     {
@@ -110,7 +110,8 @@ namespace DownloadRates
                     return null;
                 }
 
-                // item, then cb:statistics, then cb:exchangeRate, then value, currencies and period.
+                // item, then cb:statistics, then cb:exchangeRate, then cb:observation (cb:value),
+                // currencies and cb:observationPeriod (cb:period).
                 foreach (XmlNode item in node.ChildNodes)
                 {
                     if (!item.Name.Equals("item", StringComparison.InvariantCultureIgnoreCase))
@@ -131,8 +132,8 @@ namespace DownloadRates
                             {
                                 switch (node3.Name.ToLower())
                                 {
-                                    case "cb:value":
-                                        r.Rate = Convert.ToDecimal(node3.ChildNodes[0].Value, CultureInfo.InvariantCulture);
+                                    case "cb:observation":
+                                        r.Rate = Convert.ToDecimal(node3["cb:value"].InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "cb:basecurrency":
                                         r.Source = node3.ChildNodes[0].Value;
@@ -145,7 +146,7 @@ namespace DownloadRates
                                             r.Functional = r.Functional.Substring(0, 3);
                                         break;
                                     case "cb:observationperiod":
-                                        r.RateDate = Convert.ToDateTime(node3.ChildNodes[0].Value, CultureInfo.InvariantCulture);
+                                        r.RateDate = Convert.ToDateTime(node3["cb:period"].InnerText, CultureInfo.InvariantCulture);
                                         break;
                                 }
                             }
@@ -176,7 +177,8 @@ namespace DownloadRates
 
         /// <summary>
         /// Direct pair, then reversed pair, then a cross rate through the home currency, as the Bank
-        /// of Canada's rates are read. Returns null when no rate is found.
+        /// of Canada's rates are read; the pair's value runs the other way, so the reversed pair is
+        /// the one inverted. Returns null when no rate is found.
         /// </summary>
         private static List<AccpacRate> GetRates(string functional, string source, decimal spread, decimal adjustment, List<CbRate> cbRates, Logging log)
         {
@@ -190,7 +192,6 @@ namespace DownloadRates
                         item.Source.Equals(source, StringComparison.InvariantCultureIgnoreCase))
                     {
                         AccpacRate r = NewRate(item.Source, item, spread);
-                        r.InvertRate = true;
                         r.Adjustment = adjustment;
                         ret.Add(r);
                     }
@@ -205,6 +206,7 @@ namespace DownloadRates
                         item.Source.Equals(functional, StringComparison.InvariantCultureIgnoreCase))
                     {
                         AccpacRate r = NewRate(item.Functional, item, spread);
+                        r.InvertRate = true;
                         r.Adjustment = adjustment;
                         ret.Add(r);
                     }
@@ -217,7 +219,7 @@ namespace DownloadRates
                 return null;
             }
 
-            // Cross rate: the home-to-functional leg inverted, times the home-to-source leg.
+            // Cross rate: the home-to-functional leg, times the home-to-source leg inverted.
             List<AccpacRate> r1 = new List<AccpacRate>();
             List<AccpacRate> r2 = new List<AccpacRate>();
             foreach (CbRate item in cbRates)
@@ -225,13 +227,13 @@ namespace DownloadRates
                 if (!item.Source.Equals(CB_CURRENCY, StringComparison.InvariantCultureIgnoreCase))
                     continue;
                 if (item.Functional.Equals(functional, StringComparison.InvariantCultureIgnoreCase))
+                    r1.Add(NewRate(source, item, spread));
+                if (item.Functional.Equals(source, StringComparison.InvariantCultureIgnoreCase))
                 {
                     AccpacRate r = NewRate(source, item, spread);
                     r.InvertRate = true;
-                    r1.Add(r);
+                    r2.Add(r);
                 }
-                if (item.Functional.Equals(source, StringComparison.InvariantCultureIgnoreCase))
-                    r2.Add(NewRate(source, item, spread));
             }
 
             if (r1.Count < 1 || r2.Count < 1)

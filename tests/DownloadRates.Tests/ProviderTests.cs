@@ -51,17 +51,41 @@ namespace DownloadRates.Tests
             }
         }
 
+        /// <summary>
+        /// The Reserve Bank of Australia's feed as the bank publishes it: units of the target currency
+        /// for one Australian dollar, value and date one level deeper than in the Bank of Canada's.
+        /// </summary>
+        private static string RbaFeed(DateTime day, params (string target, string value)[] rates) =>
+            "<rdf:RDF xmlns:rdf='http://www.w3.org/1999/02/22-rdf-syntax-ns#' xmlns='http://purl.org/rss/1.0/' xmlns:cb='http://www.cbwiki.net/wiki/index.php/RSS-CB_1.2_RDF_Schema'>" +
+            "<channel><title>RBA exchange rates</title></channel>" +
+            string.Concat(rates.Select(r =>
+                "<item><title>" + r.target + "</title><cb:statistics rdf:parseType='Resource'><cb:country>AU</cb:country>" +
+                "<cb:exchangeRate rdf:parseType='Resource'><cb:observation rdf:parseType='Resource'><cb:value>" + r.value +
+                "</cb:value><cb:unit>AUD</cb:unit><cb:decimals>4</cb:decimals></cb:observation>" +
+                "<cb:baseCurrency>AUD</cb:baseCurrency><cb:targetCurrency>" + r.target + "</cb:targetCurrency>" +
+                "<cb:rateType>4.00 pm foreign exchange rates</cb:rateType><cb:observationPeriod rdf:parseType='Resource'>" +
+                "<cb:frequency>daily</cb:frequency><cb:period>" + day.ToString("yyyy-MM-dd") + "</cb:period></cb:observationPeriod>" +
+                "</cb:exchangeRate></cb:statistics></item>")) +
+            "</rdf:RDF>";
+
         [Fact]
         public void ReserveBankOfAustralia()
         {
             using (var sage = new Sage())
-            using (var feed = new FeedServer(RssCb("AUD", sage.Day, ("USD", "1.5200"), ("JPY", "0.0104"))))
+            using (var feed = new FeedServer(RbaFeed(sage.Day, ("USD", "0.6550"), ("EUR", "0.6000"), ("JPY", "97.50"), ("TWI", "60.4"))))
             {
-                var settings = new Settings {Provider = Settings.RateProviders.BankOfAustralia, CurrencyRates = Pairs("AUD", "USD", "JPY")};
+                var settings = new Settings
+                {
+                    Provider = Settings.RateProviders.BankOfAustralia,
+                    CurrencyRates = new List<CurrencyRate> {Sage.Pair("AUD", "USD"), Sage.Pair("USD", "AUD"), Sage.Pair("EUR", "USD")}
+                };
                 settings.BankOfAustralia.Url = feed.Url;
                 var log = Sage.Log();
                 sage.Update(settings, log, settings.BankOfAustralia.Download(settings.CurrencyRates, log, "Reserve Bank of Australia"));
-                AssertPairs(sage, "AUD", "USD", "JPY", 1.52M, 0.0104M);
+                Assert.Equal(1.5267176M, sage.Rate("AUD", "SP", "USD", sage.Day).Item1);
+                Assert.Equal(0.6550M, sage.Rate("USD", "SP", "AUD", sage.Day).Item1);
+                Assert.Equal(0.9160305M, sage.Rate("EUR", "SP", "USD", sage.Day).Item1);
+                Assert.Equal(3, sage.Rows("CSCRD").Count());
             }
         }
 
