@@ -22,22 +22,27 @@ namespace DownloadRates
             txtLicenseKey.Text = licenseData.FormattedLicenseKey;
         }
 
+        /// <summary>
+        /// The typed licensee and key are checked on their own; only an accepted key is put into the
+        /// license data, so a refused one leaves it as it was.
+        /// </summary>
         private void btnOK_Click(object sender, EventArgs e)
         {
-            _licenseData.Licensee = txtLicensee.Text.Trim();
-            _licenseData.LicenseKey = txtLicenseKey.Text.Trim();
+            var typed = new LicenseData {Licensee = txtLicensee.Text.Trim(), LicenseKey = txtLicenseKey.Text.Trim()};
             string message = null;
-            if (!_licenseData.Activated())
-                message = _licenseData.ForAnotherProduct
+            if (!typed.Activated())
+                message = typed.ForAnotherProduct
                     ? Properties.Resources.MSG_LICENSE_KEY_FOR_ANOTHER_PRODUCT
                     : Properties.Resources.MSG_INVALID_LICENSE_KEY;
-            else if (_licenseData.Expired())
+            else if (typed.Expired())
                 message = Properties.Resources.MSG_LICENSE_KEY_EXPIRED;
             if (message != null)
             {
                 Logging.DisplayError(string.Format(message, Application.ProductName));
                 return;
             }
+            _licenseData.Licensee = typed.Licensee;
+            _licenseData.LicenseKey = typed.LicenseKey;
             DialogResult = DialogResult.OK;
         }
 

@@ -186,7 +186,7 @@ namespace DownloadRates.Tests
         }
 
         [Fact]
-        public void TheWindowKeepsItsPlaceAndSize()
+        public void TheWindowsPlaceAndTheLastSettingsFileAreKeptBetweenStarts()
         {
             Properties.Settings.Default.WindowState = "Normal";
             Properties.Settings.Default.Location = new Point(30, 40);
@@ -196,8 +196,13 @@ namespace DownloadRates.Tests
 
             _form.DesktopBounds = new Rectangle(50, 60, 720, 520);
             Ui.Call(_form, "SaveFormState");
+            var file = SettingsFile(new Settings());
+            Open(file);
+            Ui.Call(_form, "SaveSettings");
+            Properties.Settings.Default.Reload();
             Assert.Equal(new Point(50, 60), Properties.Settings.Default.Location);
             Assert.Equal(new Size(720, 520), Properties.Settings.Default.Size);
+            Assert.Equal(file, Properties.Settings.Default.LAST_XML_FILE);
         }
 
         [Fact]

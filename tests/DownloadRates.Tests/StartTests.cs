@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using System.Xml.Serialization;
 using Xunit;
 
@@ -16,9 +17,9 @@ namespace DownloadRates.Tests
     {
         /// <summary>
         /// Runs DownloadRates.exe under Mono with one argument, as a scheduled task does; returns the
-        /// exit code and what the event log kept.
+        /// exit code and what the event log kept. The user's settings are kept under dataHome.
         /// </summary>
-        private static Tuple<int, string> RunUnattended(string settingsFile, string sharedData)
+        private static Tuple<int, string> RunUnattended(string settingsFile, string sharedData, string dataHome = null)
         {
             var eventLog = Path.Combine(Path.GetTempPath(), "eventlog-" + Guid.NewGuid().ToString("N"));
             var start = new ProcessStartInfo("mono", "\"" + Path.Combine(Sage.Here, "DownloadRates.exe") + "\" \"" + settingsFile + "\"")
@@ -27,6 +28,7 @@ namespace DownloadRates.Tests
             };
             start.EnvironmentVariables["MONO_EVENTLOG_TYPE"] = "local:" + eventLog;
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            if (dataHome != null) start.EnvironmentVariables["XDG_DATA_HOME"] = dataHome;
             start.EnvironmentVariables.Remove("SAGE300_SHARED_DATA");
             if (sharedData != null) start.EnvironmentVariables["SAGE300_SHARED_DATA"] = sharedData;
             using (var process = Process.Start(start))
@@ -61,24 +63,28 @@ namespace DownloadRates.Tests
                 Assert.Equal(2, run.Item1);
                 Assert.Contains("Sage 300 is not installed", run.Item2);
 
-                run = RunUnattended(file, sage.Folder);
+                var dataHome = Path.Combine(sage.Folder, "home");
+                run = RunUnattended(file, sage.Folder, dataHome);
                 Assert.Equal(2, run.Item1);
                 Assert.Contains("Cannot unlock ChilkatDotNet.dll", run.Item2);
                 Assert.DoesNotContain("Sage 300 is not installed", run.Item2);
+                // The load saves the cleared upgrade flag before its checks, into the user's settings.
+                var userConfig = XDocument.Load(Directory.GetFiles(dataHome, "user.config", SearchOption.AllDirectories).Single());
+                Assert.Equal("False", userConfig.Descendants("setting").Single(e => (string)e.Attribute("name") == "UpgradeRequired").Value);
             }
         }
 
         [Fact]
-        public void ATypedKeyIsRefusedAndKeptInTheLicenseFile()
+        public void ARefusedKeyLeavesTheLicenseAsItWasAndTheLicenseFileKeepsTheKey()
         {
-            var data = new License.LicenseData();
+            var data = new License.LicenseData {Licensee = "Company Inc.", LicenseKey = "ABCDE-FGHIJ-KLMNO"};
             var dialog = new License(data);
             var stayedOpen = false;
             // The clicks are posted, so that the message box that OK opens is answered in turn.
             var shown = Ui.Answer(DialogResult.OK, () => dialog.ShowDialog(), d => d.BeginInvoke((Action)(() =>
             {
-                dialog.txtLicensee.Text = "Company Inc.";
-                dialog.txtLicenseKey.Text = "ABCDE-FGHIJ-KLMNO";
+                dialog.txtLicensee.Text = "Mistyped Inc.";
+                dialog.txtLicenseKey.Text = "ZZZZZ-YYYYY-XXXXX";
                 dialog.btnOK.PerformClick();
                 stayedOpen = dialog.DialogResult == DialogResult.None;
                 dialog.btnCancel.PerformClick();
@@ -88,8 +94,7 @@ namespace DownloadRates.Tests
             Assert.Equal(2, shown.Count);
             Assert.True(stayedOpen);
             Assert.Equal(DialogResult.Cancel, dialog.DialogResult);
-            Assert.False(data.Activated());
-            Assert.True(data.Expired());
+            Assert.Equal("Company Inc.", data.Licensee);
             Assert.Equal("ABCDEFGHIJKLMNO", data.LicenseKey);
             Assert.Equal("ABCDE-FGHIJ-KLMNO", data.FormattedLicenseKey);
 
