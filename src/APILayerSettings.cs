@@ -123,10 +123,8 @@ namespace DownloadRates
                                                 Url, r.Source, r.Functional);
                             break;
                         case Settings.RateTypes.Historical:
-                            // The historical date is formatted after conversion to UTC, so a local
-                            // midnight east of UTC asks for the previous day.
                             url = string.Format("{0}?date={1:yyyy-MM-dd}&source={2}&currencies={3}",
-                                                Url, rateDate.ToUniversalTime(), r.Source, r.Functional);
+                                                Url, rateDate, r.Source, r.Functional);
                             break;
                         default:
                             throw(new Exception(string.Format("Unhandle RateType={0}", rates)));

@@ -370,7 +370,7 @@ namespace DownloadRates
 
                     var cmFunctional = MapCurrencyCode(currencyRate.Functional);
                     var cmSource = MapCurrencyCode(currencyRate.Source);
-                    if (!cmFunctional.Equals(currencyRate.Functional) && log.Level == Logging.LogLevel.Detail)
+                    if (!string.Equals(cmFunctional, currencyRate.Functional) && log.Level == Logging.LogLevel.Detail)
                         log.Append("Mapping Functional Currency " + currencyRate.Functional + " to " + cmFunctional +
                                    ".");
                     if (string.IsNullOrEmpty(cmFunctional))
@@ -392,7 +392,7 @@ namespace DownloadRates
                         continue;
                     }
 
-                    if (!cmSource.Equals(currencyRate.Source) && log.Level == Logging.LogLevel.Detail)
+                    if (!string.Equals(cmSource, currencyRate.Source) && log.Level == Logging.LogLevel.Detail)
                         log.Append("Mapping Source Currency " + currencyRate.Source + " to " + cmSource + ".");
                     if (string.IsNullOrEmpty(cmSource))
                     {

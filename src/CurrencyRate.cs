@@ -180,12 +180,12 @@ namespace DownloadRates
             if (x == null || y == null)
                 return false;
 
-            // Equality compares Functional, Source, Ratetype, Userate, Adjustment and Enabled
-            // only, so two settings differing just in AverageRatetype or Spread count as equal.
             // GetHashCode must use the same fields.
             return x.Functional == y.Functional &&
                    x.Source == y.Source &&
                    x.Ratetype == y.Ratetype &&
+                   x.AverageRatetype == y.AverageRatetype &&
+                   x.Spread == y.Spread &&
                    x.Userate == y.Userate &&
                    x.Adjustment == y.Adjustment &&
                    x.Enabled == y.Enabled;
@@ -196,6 +196,8 @@ namespace DownloadRates
             var hashFunctional = null == obj.Functional ? 0 : obj.Functional.GetHashCode();
             var hashSource = null == obj.Source ? 0 : obj.Source.GetHashCode();
             var hashRatetype = null == obj.Ratetype ? 0 : obj.Ratetype.GetHashCode();
+            var hashAverageRatetype = null == obj.AverageRatetype ? 0 : obj.AverageRatetype.GetHashCode();
+            var hashSpread = obj.Spread.GetHashCode();
             var hashUserate = obj.Userate.GetHashCode();
             var hashAdjustment = obj.Adjustment.GetHashCode();
             var hashEnabled = obj.Enabled.GetHashCode();
@@ -203,7 +205,7 @@ namespace DownloadRates
             // XOR lets equal parts cancel: when Functional and Source hold the same string, their
             // hashes combine to 0. That still matches Equals, because equal objects get equal
             // hashes.
-            return hashFunctional ^ hashSource ^ hashRatetype ^ hashUserate ^ hashAdjustment ^ hashEnabled;
+            return hashFunctional ^ hashSource ^ hashRatetype ^ hashAverageRatetype ^ hashSpread ^ hashUserate ^ hashAdjustment ^ hashEnabled;
         }
     }
 }

@@ -136,8 +136,8 @@ namespace DownloadRates
             dateTo.Value = DateTime.Now;
 
             // Synchronize buttons with Task Scheduler
-            btnCreateScheduledTask.Visible = string.Compare(Environment.OSVersion.Version.Major.ToString(CultureInfo.InvariantCulture), "6", StringComparison.InvariantCultureIgnoreCase) >= 0;
-            btnStartTaskScheduler.Visible = string.Compare(Environment.OSVersion.Version.Major.ToString(CultureInfo.InvariantCulture), "6", StringComparison.InvariantCultureIgnoreCase) >= 0;
+            btnCreateScheduledTask.Visible = Environment.OSVersion.Version.Major >= 6;
+            btnStartTaskScheduler.Visible = Environment.OSVersion.Version.Major >= 6;
 
             // One argument means a scheduled run. Settings come from that file, and a failure
             // exits with code 2 before the form is shown. Otherwise the last-used file, or the
@@ -1296,8 +1296,10 @@ namespace DownloadRates
             _settings.DateMatch = cboDateMatch.SelectedIndex + 1;
             _settings.RateOperator = cboRateOperator.SelectedIndex + 1;
             _settings.Propagate = chkPropagateRates.Checked;
-            _settings.Delay = Convert.ToInt32(txtDelay.Text, CultureInfo.InvariantCulture);
-            _settings.MaximumDelay = Convert.ToInt32(txtMaxDelay.Text, CultureInfo.InvariantCulture);
+            // A box left blank or not holding a whole number keeps the value loaded; so does the
+            // port below.
+            _settings.Delay = int.TryParse(txtDelay.Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out var delay) ? delay : _settings.Delay;
+            _settings.MaximumDelay = int.TryParse(txtMaxDelay.Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out var maximumDelay) ? maximumDelay : _settings.MaximumDelay;
 
             // Only the selected provider's fields are read; the other providers keep the values
             // they were loaded with.
@@ -1339,7 +1341,7 @@ namespace DownloadRates
 
             _settings.Email.Notification = chkSendMailTo.Checked;
             _settings.Email.ServerName = txtSmtpServer.Text;
-            _settings.Email.ServerPort = Convert.ToInt32(txtSmtpPort.Text, CultureInfo.InvariantCulture);
+            _settings.Email.ServerPort = int.TryParse(txtSmtpPort.Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out var serverPort) ? serverPort : _settings.Email.ServerPort;
             _settings.Email.EnableSsl = chkEnableSSL.Checked;
             _settings.Email.Account = txtSMTPAccountName.Text;
             _settings.Email.ClearPassword = txtSMTPPassword.Text;
@@ -1897,7 +1899,7 @@ namespace DownloadRates
         /// <summary>
         /// KeyDown decides and the following KeyPress acts, so one flag serves the port, delay and
         /// maximum-delay boxes. Each KeyDown resets it before the KeyPress for that key. Only
-        /// top-row digits, keypad digits and Backspace are let through.
+        /// top-row digits, keypad digits and Backspace, without Shift, are let through.
         /// </summary>
         private void IsKeyNonNumeric(Keys keyCode)
         {
@@ -1917,7 +1919,11 @@ namespace DownloadRates
                     }
                 }
             }
-
+            // With Shift held, a top-row digit key types a symbol.
+            if ((ModifierKeys & Keys.Shift) == Keys.Shift)
+            {
+                _nonNumberEntered = true;
+            }
         }
 
         private void txtSmtpPort_KeyPress(object sender, KeyPressEventArgs e)

@@ -493,7 +493,7 @@ using DownloadRates.Properties;
 
                     var accpacRate = new AccpacRate
                     {
-                        Source = source,
+                        Source = functional,
                         ActualRate = cbRate.Rate,
                         Date = cbRate.RateDate,
                         Spread = spread,
@@ -526,9 +526,9 @@ using DownloadRates.Properties;
                             Spread = spread
                         };
                         accpacRate.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE1,
-                                                       converted.FormattedRate, CB_CURRENCY, functional));
+                                                       conversion.FormattedRate, CB_CURRENCY, functional));
                         accpacRate.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE2,
-                            conversion.FormattedRate, conversion.Source, CB_CURRENCY,
+                            converted.FormattedRate, converted.Source, CB_CURRENCY,
                                                        accpacRate.FormattedRate, source, functional));
                         accpacRate.Adjustment = adjustment;
                         rates.Add(accpacRate);

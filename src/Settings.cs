@@ -53,6 +53,7 @@ namespace DownloadRates
             Accpac = new AccpacSettings();
             CurrencyRates = new List<CurrencyRate>();
             JobName = Properties.Settings.Default.DEFAULT_TASK_NAME;
+            Loglevel = Logging.LogLevel.Detail;
             Provider = Settings.RateProviders.BankOfCanada;
             Email = new EmailSettings();
             Propagate = true;
@@ -90,7 +91,7 @@ namespace DownloadRates
                     if (result)
                     {
                         IEqualityComparer<CurrencyCodeMapping> comparer = new CurrencyCodeMapping();
-                        var changed = value.Except(_currencyCodeMappings, comparer).Any();
+                        var changed = value.Except(_currencyCodeMappings, comparer).Any() || _currencyCodeMappings.Except(value, comparer).Any();
                         SetChanged(changed);
                     }
                 }
@@ -223,7 +224,7 @@ namespace DownloadRates
         [XmlElement("LOGLEVEL")]
         public Logging.LogLevel Loglevel
         {
-            get => Logging.LogLevel.Detail;
+            get => _loglevel;
             set
             {
                 SetChanged((_loglevel != value));
@@ -267,7 +268,7 @@ namespace DownloadRates
                     if (result)
                     {
                         IEqualityComparer<CurrencyRate> comparer = new CurrencyRate();
-                        var changed = value.Except(_currencyRates, comparer).Any();
+                        var changed = value.Except(_currencyRates, comparer).Any() || _currencyRates.Except(value, comparer).Any();
                         SetChanged(changed);
                     }
                 }

@@ -204,10 +204,11 @@ namespace DownloadRates
                                                             cbRate.Source = CB_CURRENCY;
                                                             cbRate.Rate = dRate;
 
-                                                            // Units of the form Currency:_Per_USD already mean
-                                                            // foreign per USD and are kept; any other currency
-                                                            // unit is taken to be USD per foreign and inverted.
-                                                            // For example, 0.65 becomes about 1.538.
+                                                            // Every record holds USD per unit of the coverage
+                                                            // currency. Units of the form Currency:_Per_USD mean
+                                                            // foreign per USD and are inverted; any other currency
+                                                            // unit is taken to be USD per foreign and kept.
+                                                            // For example, 1.38 becomes about 0.7246.
                                                             if (
                                                                 !sUnits.StartsWith("Currency:_Per_" + cbRate.Source,
                                                                     StringComparison.InvariantCultureIgnoreCase))
@@ -258,9 +259,9 @@ namespace DownloadRates
         }
 
         /// <summary>
-        /// In the direct case, the rate is inverted when USD is functional and used as is when USD
-        /// is source, which is the mirror image of the SGD class because these records store USD as
-        /// Source.
+        /// In the direct case, the rate is used as is when USD is functional and inverted when USD
+        /// is source, as in the SGD class, because these records hold USD per unit of the coverage
+        /// currency.
         /// </summary>
         private static List<AccpacRate> GetRates(string functional, string source, decimal spread, decimal adjustment,
             List<CbRate> cbRates, Logging log)

@@ -52,7 +52,7 @@ namespace DownloadRates.Tests
         [Fact]
         public void ASettingsFileIsShownAndWrittenBack()
         {
-            var settings = new Settings {Provider = Settings.RateProviders.CurrencyLayer, JobName = "Nightly", Delay = 2, MaximumDelay = 9};
+            var settings = new Settings {Provider = Settings.RateProviders.CurrencyLayer, JobName = "Nightly", Loglevel = Logging.LogLevel.Summary, Delay = 2, MaximumDelay = 9};
             settings.CurrencyLayer.APIAccessKey = "KEY";
             settings.CurrencyLayer.Rates = Settings.RateTypes.Historical;
             settings.CurrencyRates.Add(new CurrencyRate {Functional = "CAD", Source = "USD", Ratetype = "SP", AverageRatetype = "AV", Spread = 0.5M});
@@ -83,6 +83,7 @@ namespace DownloadRates.Tests
                 Assert.Equal("DOL", saved.CurrencyCodeMappings.Single().ToCurrencyCode);
                 Assert.Equal(Settings.RateTypes.Historical, saved.CurrencyLayer.Rates);
                 Assert.Equal(9, saved.MaximumDelay);
+                Assert.Equal(Logging.LogLevel.Summary, saved.Loglevel);
             }
         }
 
@@ -98,6 +99,40 @@ namespace DownloadRates.Tests
             Assert.Equal(new[] {"Do you want to save the changes to " + file + "?"}, asked);
             Assert.False(args.Cancel);
             Assert.Contains("<APIACCESSKEY>Changed</APIACCESSKEY>", File.ReadAllText(file));
+        }
+
+        /// <summary>
+        /// Each close saves, so the next change starts from the file as the last one left it. A
+        /// cleared delay box keeps the delay loaded.
+        /// </summary>
+        [Fact]
+        public void RemovedRowsAndEditedSpreadsAreChangesToSave()
+        {
+            var settings = new Settings {Delay = 3, CurrencyRates = {Sage.Pair("CAD", "USD"), Sage.Pair("CAD", "EUR")}};
+            settings.CurrencyCodeMappings.Add(new CurrencyCodeMapping {FromCurrencyCode = "DOL", ToCurrencyCode = "USD"});
+            settings.CurrencyCodeMappings.Add(new CurrencyCodeMapping {FromCurrencyCode = "EURO", ToCurrencyCode = "EUR"});
+            var file = SettingsFile(settings);
+            foreach (var change in new Action[]
+                     {
+                         () => Grid("dgCurrencyRates").Rows.RemoveAt(1),
+                         () => Grid("dgCurrencyCodeMap").Rows.RemoveAt(1),
+                         () => Grid("dgCurrencyRates").Rows[0].Cells[6].Value = 0.25M,
+                         () => { _form.txtDelay.Text = ""; _form.txtTaskName.Text = "Nightly"; }
+                     })
+            {
+                Open(file);
+                change();
+                var args = new FormClosingEventArgs(CloseReason.UserClosing, false);
+                Assert.Single(Ui.Answer(DialogResult.Yes, () => Ui.Call(_form, "Form1_FormClosing", _form, args)));
+            }
+            using (var reader = new StreamReader(file))
+            {
+                var saved = (Settings)new XmlSerializer(typeof(Settings)).Deserialize(reader);
+                Assert.Equal(0.25M, saved.CurrencyRates.Single().Spread);
+                Assert.Single(saved.CurrencyCodeMappings);
+                Assert.Equal("Nightly", saved.JobName);
+                Assert.Equal(3, saved.Delay);
+            }
         }
 
         [Fact]

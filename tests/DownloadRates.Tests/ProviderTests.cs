@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using Xunit;
 
 namespace DownloadRates.Tests
@@ -67,6 +69,34 @@ namespace DownloadRates.Tests
                 "<cb:frequency>daily</cb:frequency><cb:period>" + day.ToString("yyyy-MM-dd") + "</cb:period></cb:observationPeriod>" +
                 "</cb:exchangeRate></cb:statistics></item>")) +
             "</rdf:RDF>";
+
+        /// <summary>
+        /// The U.S. Federal Reserve's feed for one currency, its value in that currency per US$1. The
+        /// feed addresses are fixed in USFedSettings, so the test points the Canadian dollar's at the
+        /// local server and drops the others.
+        /// </summary>
+        [Fact]
+        public void USFederalReserve()
+        {
+            using (var sage = new Sage())
+            using (var feed = new FeedServer(
+                "<rdf:RDF xmlns:rdf='http://www.w3.org/1999/02/22-rdf-syntax-ns#' xmlns='http://purl.org/rss/1.0/' xmlns:cb='http://www.cbwiki.net/wiki/index.php/Specification_1.1'>" +
+                "<item><cb:statistics><cb:otherStatistic><cb:value units='Currency:_Per_USD' unit_mult='1'>1.3800</cb:value>" +
+                "<cb:coverage>Canada -- Spot Exchange Rate, Canadian $/US$</cb:coverage><cb:observationPeriod>2026-11-16</cb:observationPeriod>" +
+                "</cb:otherStatistic></cb:statistics></item></rdf:RDF>"))
+            {
+                var settings = new Settings {Provider = Settings.RateProviders.USFed, CurrencyRates = {Sage.Pair("CAD", "USD"), Sage.Pair("USD", "CAD")}};
+                var urls = Ui.Get<Dictionary<string, string>>(settings.USFed, "_urlMap");
+                urls.Clear();
+                urls.Add("CAD", feed.Url);
+                var log = Sage.Log();
+                using (var reader = new StreamReader(Path.Combine(Sage.Here, "Currencies.xml")))
+                    sage.Update(settings, log, settings.USFed.Download(settings.CurrencyRates, log, "U.S. Federal Reserve",
+                        (CurrencyList)new XmlSerializer(typeof(CurrencyList)).Deserialize(reader)));
+                Assert.Equal(1.38M, sage.Rate("CAD", "SP", "USD", sage.Day).Item1);
+                Assert.Equal(decimal.Round(1 / 1.38M, 7), sage.Rate("USD", "SP", "CAD", sage.Day).Item1);
+            }
+        }
 
         [Fact]
         public void ReserveBankOfAustralia()
@@ -146,17 +176,29 @@ namespace DownloadRates.Tests
         [InlineData(Settings.RateTypes.Historical, "date=2026-11-16&source=USD&currencies=CAD")]
         public void APILayer(Settings.RateTypes rates, string query)
         {
-            using (var sage = new Sage())
-            using (var feed = new FeedServer(Quote))
+            // The day asked for is a local midnight east of UTC.
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
+            try
             {
-                var settings = new Settings {Provider = Settings.RateProviders.APILayer, CurrencyRates = {Sage.Pair("CAD", "USD", 0, 10)}};
-                settings.APILayer.Url = feed.Url;
-                settings.APILayer.APIAccessKey = "KEY";
-                var log = Sage.Log();
-                sage.Update(settings, log, new[] {settings.APILayer.Download(settings.CurrencyRates[0], sage.Day.AddHours(12), rates, log)});
-                Assert.Equal(decimal.Round(1.3812M * 1.1M, 7), sage.Rate("CAD", "SP", "USD", sage.Day).Item1);
-                Assert.Equal("?" + query, feed.Requests[0].Url.Query);
-                Assert.Equal("KEY", feed.Requests[0].Headers["apikey"]);
+                using (var sage = new Sage())
+                using (var feed = new FeedServer(Quote))
+                {
+                    var settings = new Settings {Provider = Settings.RateProviders.APILayer, CurrencyRates = {Sage.Pair("CAD", "USD", 0, 10)}};
+                    settings.APILayer.Url = feed.Url;
+                    settings.APILayer.APIAccessKey = "KEY";
+                    var log = Sage.Log();
+                    sage.Update(settings, log, new[] {settings.APILayer.Download(settings.CurrencyRates[0], sage.Day, rates, log)});
+                    Assert.Equal(decimal.Round(1.3812M * 1.1M, 7), sage.Rate("CAD", "SP", "USD", sage.Day).Item1);
+                    Assert.Equal("?" + query, feed.Requests[0].Url.Query);
+                    Assert.Equal("KEY", feed.Requests[0].Headers["apikey"]);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
             }
         }
 
