@@ -189,10 +189,18 @@ namespace DownloadRates.Tests
                 var handler = Delegate.CreateDelegate(typeof(Form).GetEvent(name).EventHandlerType, form, "Form1_" + name);
                 typeof(Form).GetEvent(name).RemoveEventHandler(form, handler);
             }
-            using (var reader = new StreamReader(Path.Combine(Sage.Here, "Currencies.xml")))
-                Set(form, "_currencyList", new XmlSerializer(typeof(CurrencyList)).Deserialize(reader));
+            Set(form, "_currencyList", Currencies());
             form.Show();
             return form;
+        }
+
+        /// <summary>
+        /// The currency list from Currencies.xml beside the tests.
+        /// </summary>
+        public static CurrencyList Currencies()
+        {
+            using (var reader = new StreamReader(Path.Combine(Sage.Here, "Currencies.xml")))
+                return (CurrencyList)new XmlSerializer(typeof(CurrencyList)).Deserialize(reader);
         }
 
         /// <summary>

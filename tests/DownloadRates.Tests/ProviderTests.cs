@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using Xunit;
 
 namespace DownloadRates.Tests
@@ -90,9 +88,7 @@ namespace DownloadRates.Tests
                 urls.Clear();
                 urls.Add("CAD", feed.Url);
                 var log = Sage.Log();
-                using (var reader = new StreamReader(Path.Combine(Sage.Here, "Currencies.xml")))
-                    sage.Update(settings, log, settings.USFed.Download(settings.CurrencyRates, log, "U.S. Federal Reserve",
-                        (CurrencyList)new XmlSerializer(typeof(CurrencyList)).Deserialize(reader)));
+                sage.Update(settings, log, settings.USFed.Download(settings.CurrencyRates, log, "U.S. Federal Reserve", Ui.Currencies()));
                 Assert.Equal(1.38M, sage.Rate("CAD", "SP", "USD", sage.Day).Item1);
                 Assert.Equal(decimal.Round(1 / 1.38M, 7), sage.Rate("USD", "SP", "CAD", sage.Day).Item1);
             }
