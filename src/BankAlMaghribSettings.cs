@@ -207,7 +207,7 @@ namespace DownloadRates
             }
 
             // Cross rate, first leg: the home-to-functional quote, flagged for inversion.
-            List<AccpacRate> r1 = new List<AccpacRate>();
+            List<AccpacRate> functionalLegs = new List<AccpacRate>();
             foreach (CbRate item in cbRates)
             {
                 if (item.Source.Equals(CB_CURRENCY, StringComparison.InvariantCultureIgnoreCase) &&
@@ -221,18 +221,18 @@ namespace DownloadRates
                         Spread = spread,
                         InvertRate = true
                     };
-                    r1.Add(r);
+                    functionalLegs.Add(r);
                 }
             }
 
-            if (r1.Count < 1)
+            if (functionalLegs.Count < 1)
             {
                 log.Append(string.Format(Properties.Resources.MSG_CANNOT_TRIANGULATE, source, functional));
                 return null;
             }
 
             // Second leg: the home-to-source quote, not inverted.
-            List<AccpacRate> r2 = new List<AccpacRate>();
+            List<AccpacRate> sourceLegs = new List<AccpacRate>();
             foreach (CbRate item in cbRates)
             {
                 if (item.Source.Equals(CB_CURRENCY, StringComparison.InvariantCultureIgnoreCase) &&
@@ -245,40 +245,39 @@ namespace DownloadRates
                         Date = item.RateDate,
                         Spread = spread
                     };
-                    r2.Add(r);
+                    sourceLegs.Add(r);
                 }
             }
 
-            if (r2.Count < 1)
+            if (sourceLegs.Count < 1)
             {
                 log.Append(string.Format(Properties.Resources.MSG_CANNOT_TRIANGULATE, source, functional));
                 return null;
             }
 
-            foreach (AccpacRate yr in r1)
+            foreach (AccpacRate functionalLeg in functionalLegs)
             {
-                foreach (AccpacRate mp in r2)
+                foreach (AccpacRate sourceLeg in sourceLegs)
                 {
                     // Legs are paired only when their dates are equal. The first match wins, so
-                    // each date in r1 gives at most one cross rate.
-                    if (!yr.Date.Equals(mp.Date))
+                    // each date in functionalLegs gives at most one cross rate.
+                    if (!functionalLeg.Date.Equals(sourceLeg.Date))
                         continue;
 
-                    AccpacRate x;
-                    x = new AccpacRate
+                    AccpacRate crossRate = new AccpacRate
                     {
                         Source = source,
-                        ActualRate = yr.Rate * mp.Rate,
-                        Date = yr.Date,
+                        ActualRate = functionalLeg.Rate * sourceLeg.Rate,
+                        Date = functionalLeg.Date,
                         Spread = spread
                     };
-                    x.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE1, yr.FormattedRate, CB_CURRENCY,
+                    crossRate.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE1, functionalLeg.FormattedRate, CB_CURRENCY,
                                             functional));
-                    x.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE2,
-                                            mp.FormattedRate, mp.Source, CB_CURRENCY, x.FormattedRate, source,
+                    crossRate.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE2,
+                                            sourceLeg.FormattedRate, sourceLeg.Source, CB_CURRENCY, crossRate.FormattedRate, source,
                                             functional));
-                    x.Adjustment = adjustment;
-                    ret.Add(x);
+                    crossRate.Adjustment = adjustment;
+                    ret.Add(crossRate);
                     break;
                 }
             }
@@ -309,8 +308,7 @@ namespace DownloadRates
                 List<AccpacRate> rates = GetRates(r.Functional, r.Source, r.Spread, r.Adjustment, cbRates, log);
                 if (rates == null || rates.Count <= 0)
                     continue;
-                AccpacRateTable t;
-                t = new AccpacRateTable
+                AccpacRateTable table = new AccpacRateTable
                 {
                     Functional = r.Functional,
                     RateOperator = AccpacRateTable.RateOperators.Multiply,
@@ -320,7 +318,7 @@ namespace DownloadRates
                     RateType = r.Ratetype,
                     Rates = rates
                 };
-                tables.Add(t);
+                tables.Add(table);
             }
 
             if (tables.Count <= 0)

@@ -117,36 +117,36 @@ namespace DownloadRates
                     if (!item.Name.Equals("item", StringComparison.InvariantCultureIgnoreCase))
                         continue;
 
-                    foreach (XmlNode node1 in item.ChildNodes)
+                    foreach (XmlNode statistics in item.ChildNodes)
                     {
-                        if (!node1.Name.Equals("cb:statistics", StringComparison.InvariantCultureIgnoreCase))
+                        if (!statistics.Name.Equals("cb:statistics", StringComparison.InvariantCultureIgnoreCase))
                             continue;
 
-                        foreach (XmlNode node2 in node1.ChildNodes)
+                        foreach (XmlNode exchangeRate in statistics.ChildNodes)
                         {
-                            if (!node2.Name.Equals("cb:exchangeRate", StringComparison.InvariantCultureIgnoreCase))
+                            if (!exchangeRate.Name.Equals("cb:exchangeRate", StringComparison.InvariantCultureIgnoreCase))
                                 continue;
 
                             CbRate r = new CbRate();
-                            foreach (XmlNode node3 in node2.ChildNodes)
+                            foreach (XmlNode field in exchangeRate.ChildNodes)
                             {
-                                switch (node3.Name.ToLower())
+                                switch (field.Name.ToLower())
                                 {
                                     case "cb:observation":
-                                        r.Rate = Convert.ToDecimal(node3["cb:value"].InnerText, CultureInfo.InvariantCulture);
+                                        r.Rate = Convert.ToDecimal(field["cb:value"].InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "cb:basecurrency":
-                                        r.Source = node3.ChildNodes[0].Value;
+                                        r.Source = field.ChildNodes[0].Value;
                                         if (r.Source.Length > 3)
                                             r.Source = r.Source.Substring(0, 3);
                                         break;
                                     case "cb:targetcurrency":
-                                        r.Functional = node3.ChildNodes[0].Value;
+                                        r.Functional = field.ChildNodes[0].Value;
                                         if (r.Functional.Length > 3)
                                             r.Functional = r.Functional.Substring(0, 3);
                                         break;
                                     case "cb:observationperiod":
-                                        r.RateDate = Convert.ToDateTime(node3["cb:period"].InnerText, CultureInfo.InvariantCulture);
+                                        r.RateDate = Convert.ToDateTime(field["cb:period"].InnerText, CultureInfo.InvariantCulture);
                                         break;
                                 }
                             }
@@ -220,48 +220,48 @@ namespace DownloadRates
             }
 
             // Cross rate: the home-to-functional leg, times the home-to-source leg inverted.
-            List<AccpacRate> r1 = new List<AccpacRate>();
-            List<AccpacRate> r2 = new List<AccpacRate>();
+            List<AccpacRate> functionalLegs = new List<AccpacRate>();
+            List<AccpacRate> sourceLegs = new List<AccpacRate>();
             foreach (CbRate item in cbRates)
             {
                 if (!item.Source.Equals(CB_CURRENCY, StringComparison.InvariantCultureIgnoreCase))
                     continue;
                 if (item.Functional.Equals(functional, StringComparison.InvariantCultureIgnoreCase))
-                    r1.Add(NewRate(source, item, spread));
+                    functionalLegs.Add(NewRate(source, item, spread));
                 if (item.Functional.Equals(source, StringComparison.InvariantCultureIgnoreCase))
                 {
                     AccpacRate r = NewRate(source, item, spread);
                     r.InvertRate = true;
-                    r2.Add(r);
+                    sourceLegs.Add(r);
                 }
             }
 
-            if (r1.Count < 1 || r2.Count < 1)
+            if (functionalLegs.Count < 1 || sourceLegs.Count < 1)
             {
                 log.Append(string.Format(Properties.Resources.MSG_CANNOT_TRIANGULATE, source, functional));
                 return null;
             }
 
-            foreach (AccpacRate yr in r1)
+            foreach (AccpacRate functionalLeg in functionalLegs)
             {
-                foreach (AccpacRate mp in r2)
+                foreach (AccpacRate sourceLeg in sourceLegs)
                 {
-                    if (!yr.Date.Equals(mp.Date))
+                    if (!functionalLeg.Date.Equals(sourceLeg.Date))
                         continue;
 
-                    AccpacRate x = new AccpacRate
+                    AccpacRate crossRate = new AccpacRate
                     {
                         Source = source,
-                        ActualRate = yr.Rate * mp.Rate,
-                        Date = yr.Date,
+                        ActualRate = functionalLeg.Rate * sourceLeg.Rate,
+                        Date = functionalLeg.Date,
                         Spread = spread
                     };
-                    x.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE1, yr.FormattedRate, CB_CURRENCY,
+                    crossRate.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE1, functionalLeg.FormattedRate, CB_CURRENCY,
                                             functional));
-                    x.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE2,
-                                            mp.FormattedRate, mp.Source, CB_CURRENCY, x.FormattedRate, source, functional));
-                    x.Adjustment = adjustment;
-                    ret.Add(x);
+                    crossRate.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE2,
+                                            sourceLeg.FormattedRate, sourceLeg.Source, CB_CURRENCY, crossRate.FormattedRate, source, functional));
+                    crossRate.Adjustment = adjustment;
+                    ret.Add(crossRate);
                     break;
                 }
             }

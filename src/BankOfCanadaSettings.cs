@@ -133,45 +133,45 @@ namespace DownloadRates
                     if (!item.Name.Equals("item", StringComparison.InvariantCultureIgnoreCase))
                         continue;
 
-                    foreach (XmlNode node1 in item.ChildNodes)
+                    foreach (XmlNode statistics in item.ChildNodes)
                     {
-                        if (!node1.Name.Equals("cb:statistics", StringComparison.InvariantCultureIgnoreCase))
+                        if (!statistics.Name.Equals("cb:statistics", StringComparison.InvariantCultureIgnoreCase))
                             continue;
 
-                        foreach (XmlNode node2 in node1.ChildNodes)
+                        foreach (XmlNode exchangeRate in statistics.ChildNodes)
                         {
-                            if (!node2.Name.Equals("cb:exchangeRate", StringComparison.InvariantCultureIgnoreCase))
+                            if (!exchangeRate.Name.Equals("cb:exchangeRate", StringComparison.InvariantCultureIgnoreCase))
                                 continue;
 
                             CbRate r = new CbRate();
 
-                            foreach (XmlNode node3 in node2.ChildNodes)
+                            foreach (XmlNode field in exchangeRate.ChildNodes)
                             {
                                 // Children are matched by lower-cased name, so the case labels
                                 // must stay lower case.
-                                switch (node3.Name.ToLower())
+                                switch (field.Name.ToLower())
                                 {
                                     case "cb:value":
                                         // Parsed with the invariant culture so a decimal point is
                                         // read the same on every machine locale. An empty element
                                         // throws, which fails the whole download.
-                                        r.Rate = Convert.ToDecimal(node3.ChildNodes[0].Value,
+                                        r.Rate = Convert.ToDecimal(field.ChildNodes[0].Value,
                                                                    System.Globalization.CultureInfo.InvariantCulture);
                                         break;
                                     case "cb:basecurrency":
-                                        r.Source = node3.ChildNodes[0].Value;
+                                        r.Source = field.ChildNodes[0].Value;
                                         // Only the first three characters are kept, to fit a
                                         // three-letter currency code.
                                         if (r.Source.Length > 3)
                                             r.Source = r.Source.Substring(0, 3);
                                         break;
                                     case "cb:targetcurrency":
-                                        r.Functional = node3.ChildNodes[0].Value;
+                                        r.Functional = field.ChildNodes[0].Value;
                                         if (r.Functional.Length > 3)
                                             r.Functional = r.Functional.Substring(0, 3);
                                         break;
                                     case "cb:observationperiod":
-                                        r.RateDate = Convert.ToDateTime(node3.ChildNodes[0].Value,
+                                        r.RateDate = Convert.ToDateTime(field.ChildNodes[0].Value,
                                                                         System.Globalization.CultureInfo.
                                                                             InvariantCulture);
                                         break;
@@ -256,7 +256,7 @@ namespace DownloadRates
                 return null;
             }
 
-            List<AccpacRate> r1 = new List<AccpacRate>();
+            List<AccpacRate> functionalLegs = new List<AccpacRate>();
             foreach (CbRate item in cbRates)
             {
                 // The functional leg is inverted so that multiplying it by the source leg gives
@@ -273,16 +273,16 @@ namespace DownloadRates
                     Spread = spread,
                     InvertRate = true
                 };
-                r1.Add(r);
+                functionalLegs.Add(r);
             }
 
-            if (r1.Count < 1)
+            if (functionalLegs.Count < 1)
             {
                 log.Append(string.Format(Properties.Resources.MSG_CANNOT_TRIANGULATE, source, functional));
                 return null;
             }
 
-            List<AccpacRate> r2 = new List<AccpacRate>();
+            List<AccpacRate> sourceLegs = new List<AccpacRate>();
             foreach (CbRate item in cbRates)
             {
                 if (!item.Source.Equals(CB_CURRENCY, StringComparison.InvariantCultureIgnoreCase) ||
@@ -296,40 +296,39 @@ namespace DownloadRates
                     Date = item.RateDate,
                     Spread = spread
                 };
-                r2.Add(r);
+                sourceLegs.Add(r);
             }
 
-            if (r2.Count < 1)
+            if (sourceLegs.Count < 1)
             {
                 log.Append(string.Format(Properties.Resources.MSG_CANNOT_TRIANGULATE, source, functional));
                 return null;
             }
 
-            foreach (AccpacRate yr in r1)
+            foreach (AccpacRate functionalLeg in functionalLegs)
             {
-                foreach (AccpacRate mp in r2)
+                foreach (AccpacRate sourceLeg in sourceLegs)
                 {
                     // Only legs with equal dates combine. The first match per date is used, so
-                    // duplicates in r2 are ignored.
-                    if (!yr.Date.Equals(mp.Date))
+                    // duplicates in sourceLegs are ignored.
+                    if (!functionalLeg.Date.Equals(sourceLeg.Date))
                         continue;
 
-                    AccpacRate x;
-                    x = new AccpacRate
+                    AccpacRate crossRate = new AccpacRate
                     {
                         Source = source,
-                        ActualRate = yr.Rate * mp.Rate,
-                        Date = yr.Date,
+                        ActualRate = functionalLeg.Rate * sourceLeg.Rate,
+                        Date = functionalLeg.Date,
                         Spread = spread
                     };
-                    x.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE1, yr.FormattedRate, CB_CURRENCY,
+                    crossRate.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE1, functionalLeg.FormattedRate, CB_CURRENCY,
                                             functional));
-                    x.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE2,
-                                            mp.FormattedRate, mp.Source, CB_CURRENCY, x.FormattedRate, source, functional));
+                    crossRate.Log.Add(string.Format(Properties.Resources.MSG_TRIANGULATE_LINE2,
+                                            sourceLeg.FormattedRate, sourceLeg.Source, CB_CURRENCY, crossRate.FormattedRate, source, functional));
                     // The adjustment is applied only to the combined rate, never to the individual
                     // legs.
-                    x.Adjustment = adjustment;
-                    ret.Add(x);
+                    crossRate.Adjustment = adjustment;
+                    ret.Add(crossRate);
                     break;
                 }
             }
@@ -361,9 +360,7 @@ namespace DownloadRates
                 if (rates==null || rates.Count<=0)
                     continue;
 
-                AccpacRateTable t;
-
-                t = new AccpacRateTable
+                AccpacRateTable table = new AccpacRateTable
                 {
                     Functional = r.Functional,
                     RateOperator = AccpacRateTable.RateOperators.Multiply,
@@ -373,7 +370,7 @@ namespace DownloadRates
                     RateType = r.Ratetype,
                     Rates = rates
                 };
-                tables.Add(t);
+                tables.Add(table);
             }
 
             if (tables.Count <= 0)

@@ -8,7 +8,7 @@ using System.Xml.Serialization;
 using Newtonsoft.Json;
 using DownloadRates.Properties;
 
-    namespace DownloadRates
+namespace DownloadRates
 {
     /// <summary>
     /// Reflection-based serialization needs these member names kept, so the whole class is excluded
@@ -390,7 +390,7 @@ using DownloadRates.Properties;
             if (functional.Equals(CB_CURRENCY) || source.Equals(CB_CURRENCY))
             {
                 //
-                //  The source currency is SGD?
+                //  The functional currency is SGD?
                 //
                 foreach (var cbRate in cbRates)
                 {
@@ -414,7 +414,7 @@ using DownloadRates.Properties;
                     return rates;
 
                 //
-                //  The functional currency is SGD?
+                //  The source currency is SGD?
                 //
                 foreach (var cbRate in cbRates)
                 {

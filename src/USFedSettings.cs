@@ -143,54 +143,54 @@ namespace DownloadRates
                         if (log.CancelButtonPressed)
                             return null;
 
-                        XmlNode ndxe = doc.DocumentElement;
-                        if (ndxe == null)
+                        XmlNode node = doc.DocumentElement;
+                        if (node == null)
                         {
                             log.Nesting = nEntryNesting;
                             log.Append("There were no rates downloaded " + sRateSource + ".");
                             return null;
                         }
 
-                        foreach (XmlNode ndxChild in ndxe.ChildNodes)
+                        foreach (XmlNode item in node.ChildNodes)
                         {
-                            if (ndxChild.Name.Equals("item", StringComparison.InvariantCultureIgnoreCase))
+                            if (item.Name.Equals("item", StringComparison.InvariantCultureIgnoreCase))
                             {
-                                foreach (XmlNode ndxc in ndxChild.ChildNodes)
+                                foreach (XmlNode statistics in item.ChildNodes)
                                 {
-                                    if (ndxc.Name.Equals("cb:statistics", StringComparison.InvariantCultureIgnoreCase))
+                                    if (statistics.Name.Equals("cb:statistics", StringComparison.InvariantCultureIgnoreCase))
                                     {
-                                        foreach (XmlNode ndy in ndxc.ChildNodes)
+                                        foreach (XmlNode otherStatistic in statistics.ChildNodes)
                                         {
                                             if (
-                                                ndy.Name.Equals("cb:otherStatistic",
+                                                otherStatistic.Name.Equals("cb:otherStatistic",
                                                     StringComparison.InvariantCultureIgnoreCase))
                                             {
                                                 var cbRate = new CbRate();
-                                                foreach (XmlNode ndyt in ndy.ChildNodes)
+                                                foreach (XmlNode field in otherStatistic.ChildNodes)
                                                 {
-                                                    CurrencyCode cc = null;
+                                                    CurrencyCode coverage = null;
                                                     // Element names are compared lowercased, so
                                                     // namespace prefixes must appear exactly as written.
-                                                    switch (ndyt.Name.ToLower())
+                                                    switch (field.Name.ToLower())
                                                     {
                                                         case "cb:coverage":
 
-                                                            cc = currencyList.GetUSFedCurrencyCode(ndyt.ChildNodes[0].Value);
+                                                            coverage = currencyList.GetUSFedCurrencyCode(field.ChildNodes[0].Value);
                                                             // Here continue moves on to the next child element,
                                                             // so a coverage that is not in the currency list
                                                             // leaves Functional null and the record gets
                                                             // dropped.
-                                                            if (cc == null)
+                                                            if (coverage == null)
                                                                 continue;
-                                                            cbRate.Functional = cc.Code;
+                                                            cbRate.Functional = coverage.Code;
                                                             break;
 
                                                         case "cb:value":
-                                                            if ((ndyt.Attributes == null) ||
-                                                                (ndyt.Attributes["units"] == null))
+                                                            if ((field.Attributes == null) ||
+                                                                (field.Attributes["units"] == null))
                                                                 continue;
 
-                                                            string sUnits = ndyt.Attributes["units"].Value.Trim();
+                                                            string sUnits = field.Attributes["units"].Value.Trim();
 
                                                             decimal dRate;
                                                             // Only values whose units start with "Currency" and
@@ -198,7 +198,7 @@ namespace DownloadRates
                                                             // leaves Source null, so the record is dropped.
                                                             if (!sUnits.StartsWith("Currency",
                                                                     StringComparison.InvariantCultureIgnoreCase) ||
-                                                                !decimal.TryParse(ndyt.ChildNodes[0].Value, out dRate))
+                                                                !decimal.TryParse(field.ChildNodes[0].Value, out dRate))
                                                                 continue;
 
                                                             cbRate.Source = CB_CURRENCY;
@@ -222,7 +222,7 @@ namespace DownloadRates
 
                                                         case "cb:observationperiod":
 
-                                                            cbRate.RateDate = Convert.ToDateTime(ndyt.ChildNodes[0].Value,
+                                                            cbRate.RateDate = Convert.ToDateTime(field.ChildNodes[0].Value,
                                                                 CultureInfo.InvariantCulture);
                                                             break;
                                                     }
@@ -329,7 +329,7 @@ namespace DownloadRates
             var converteds = new List<AccpacRate>();
 
             //
-            //  Convert the source currency to USD
+            //  Convert the functional currency to USD
             //
             foreach (var cbRate in cbRates)
             {
@@ -359,7 +359,7 @@ namespace DownloadRates
             var conversions = new List<AccpacRate>();
 
             //
-            //  Convert the functional currency to USD
+            //  Convert the source currency to USD
             //
             foreach (var cbRate in cbRates)
             {
