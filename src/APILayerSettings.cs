@@ -143,11 +143,10 @@ namespace DownloadRates
                         try
                         {
                             apiResponse = client.DownloadString(url);
-                            APILayerRate convertor;
-                            convertor = JsonConvert.DeserializeObject<APILayerRate>(apiResponse);
+                            var apiLayerRate = JsonConvert.DeserializeObject<APILayerRate>(apiResponse);
                             // A response the service marks as unsuccessful is not retried; it ends
                             // the download at once.
-                            if (convertor == null || !convertor.success)
+                            if (apiLayerRate == null || !apiLayerRate.success)
                             {
                                 log.Nesting++;
                                 log.Append("Download rates from APILayer failed.", EventLogEntryType.Error);
@@ -155,9 +154,7 @@ namespace DownloadRates
                                 return null;
                             }
 
-                            AccpacRateTable t;
-
-                            t = new AccpacRateTable
+                            AccpacRateTable table = new AccpacRateTable
                                 {
                                     Functional = r.Functional,
                                     RateOperator = AccpacRateTable.RateOperators.Multiply,
@@ -165,18 +162,17 @@ namespace DownloadRates
                                     RateSource = Properties.Resources.APILAYER_RATE_SOURCE,
                                     RateType = r.Ratetype,
                                 };
-                            AccpacRate yr;
-                            yr = new AccpacRate
+                            AccpacRate accpacRate = new AccpacRate
                                 {
-                                    Source = convertor.source,
+                                    Source = apiLayerRate.source,
                                     Date = rateDate,
-                                    ActualRate = convertor.quotes[convertor.source + t.Functional],
+                                    ActualRate = apiLayerRate.quotes[apiLayerRate.source + table.Functional],
                                     Spread = r.Spread,
                                     Adjustment = r.Adjustment
                                 };
-                            t.Rates.Add(yr);
+                            table.Rates.Add(accpacRate);
                             DownloadRateCompleted(r, rateDate, log);
-                            return t;
+                            return table;
                         }
                         catch (WebException e)
                         {

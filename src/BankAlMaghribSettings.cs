@@ -74,7 +74,7 @@ namespace DownloadRates
             {
                 List<CbRate> rates = new List<CbRate>();
 
-                List<BankAlMaghribRate> convertor = null;
+                List<BankAlMaghribRate> bankAlMaghribRates = null;
 
                 int errorTry = 0;
                 log.Nesting++;
@@ -93,7 +93,7 @@ namespace DownloadRates
                             // being processed.
                             var url = string.Format("{0}?dateCourbe={1:yyyy-MM-dd}", Url, DateTime.Now);
 
-                            convertor = JsonConvert.DeserializeObject<List<BankAlMaghribRate>>(client.DownloadString(url));
+                            bankAlMaghribRates = JsonConvert.DeserializeObject<List<BankAlMaghribRate>>(client.DownloadString(url));
                         }
                         break;
                     }
@@ -108,7 +108,7 @@ namespace DownloadRates
                 if (log.CancelButtonPressed)
                     return null;
 
-                if (convertor == null || convertor.Count < 1)
+                if (bankAlMaghribRates == null || bankAlMaghribRates.Count < 1)
                 {
                     // Nesting is reset before this message so it shows at the caller's level;
                     // finally resets it again anyway.
@@ -117,10 +117,9 @@ namespace DownloadRates
                     return null;
                 }
 
-                foreach (BankAlMaghribRate item in convertor)
+                foreach (BankAlMaghribRate item in bankAlMaghribRates)
                 {
-                    CbRate r;
-                    r = new CbRate
+                    CbRate r = new CbRate
                     {
                         Functional = item.SourceCurrency,
                         Source = CB_CURRENCY,

@@ -100,14 +100,14 @@ namespace DownloadRates
                     {
                         try
                         {
-                            var convertor = JsonConvert.DeserializeObject<APILayerRate>(client.DownloadString(url));
-                            if (convertor == null || !convertor.success)
+                            var apiLayerRate = JsonConvert.DeserializeObject<APILayerRate>(client.DownloadString(url));
+                            if (apiLayerRate == null || !apiLayerRate.success)
                             {
                                 log.Append("Download rates from currencylayer failed.", EventLogEntryType.Error);
                                 return null;
                             }
 
-                            AccpacRateTable t = new AccpacRateTable
+                            AccpacRateTable table = new AccpacRateTable
                             {
                                 Functional = r.Functional,
                                 RateOperator = AccpacRateTable.RateOperators.Multiply,
@@ -115,16 +115,16 @@ namespace DownloadRates
                                 RateSource = Properties.Resources.CURRENCYLAYER_RATE_SOURCE,
                                 RateType = r.Ratetype,
                             };
-                            t.Rates.Add(new AccpacRate
+                            table.Rates.Add(new AccpacRate
                             {
-                                Source = convertor.source,
+                                Source = apiLayerRate.source,
                                 Date = rateDate,
-                                ActualRate = convertor.quotes[convertor.source + t.Functional],
+                                ActualRate = apiLayerRate.quotes[apiLayerRate.source + table.Functional],
                                 Spread = r.Spread,
                                 Adjustment = r.Adjustment
                             });
                             DownloadMessage(r, rateDate, log, Properties.Resources.MSG_SUCCEEDED);
-                            return t;
+                            return table;
                         }
                         catch (WebException e)
                         {
