@@ -148,7 +148,7 @@ namespace DownloadRates
                 if (_settings == null)
                 {
                     // Error has been logged
-                    Environment.Exit(2);
+                    Environment.Exit((int)Logging.ExitCodes.Fail);
                 }
             }
             else
@@ -867,13 +867,13 @@ namespace DownloadRates
                 log.Screen(string.Format(Resources.MSG_STARTED, btnSignOnTest.Text));
                 if (accpac.Login(log, true))
                 {
-                    var sSucess = string.Format(Resources.MSG_SUCCEEDED, btnSignOnTest.Text);
+                    var sSuccess = string.Format(Resources.MSG_SUCCEEDED, btnSignOnTest.Text);
                     if (string.IsNullOrEmpty(txtAccpacCompanyName.Text))
                     {
                         txtAccpacCompanyName.Text = accpac.Session.CompanyName;
                     }
-                    log.Screen(sSucess);
-                    Logging.DisplayMessage(sSucess);
+                    log.Screen(sSuccess);
+                    Logging.DisplayMessage(sSuccess);
                 }
                 else
                 {
@@ -1101,9 +1101,9 @@ namespace DownloadRates
                         {
                             // Spread may have at most 7 decimal places, matching the column format
                             // "0.0000000": 0.1234567 passes, 0.12345678 is rejected.
-                            if (Math.Round(r, 7) != r)
+                            if (Math.Round(r, AccpacRate.SpreadPrecision) != r)
                             {
-                                Logging.DisplayError(string.Format(Resources.ERROR_INVALID_SPREAD, dgCurrencyRates.Columns[ColumnSpread].HeaderText, 7));
+                                Logging.DisplayError(string.Format(Resources.ERROR_INVALID_SPREAD, dgCurrencyRates.Columns[ColumnSpread].HeaderText, AccpacRate.SpreadPrecision));
                                 e.Cancel = true;
                             }
                             break;
@@ -1140,7 +1140,7 @@ namespace DownloadRates
                 Logging.DisplayError(sMsg);
                 if (!Interactive)
                 {
-                    Environment.Exit(2);
+                    Environment.Exit((int)Logging.ExitCodes.Fail);
                 }
             }
             // Setting the index raises cboProvider_SelectedIndexChanged, which writes the provider
@@ -1172,8 +1172,8 @@ namespace DownloadRates
 
             // Stored values are one greater than the combo index: DateMatch 1 = Exact, 2 = Later,
             // 3 = Earlier; RateOperator 1 = Multiply, 2 = Divide. UnloadForm adds the 1 back.
-            cboDateMatch.SelectedIndex = (int)_settings.DateMatch-1;
-            cboRateOperator.SelectedIndex = (int)_settings.RateOperator-1;
+            cboDateMatch.SelectedIndex = _settings.DateMatch - 1;
+            cboRateOperator.SelectedIndex = _settings.RateOperator - 1;
             chkPropagateRates.Checked = _settings.Propagate;
             txtDelay.Text = _settings.Delay.ToString(CultureInfo.InvariantCulture);
             txtMaxDelay.Text = _settings.MaximumDelay.ToString(CultureInfo.InvariantCulture);
@@ -1459,14 +1459,13 @@ namespace DownloadRates
                 {
                     try
                     {
-                        var settings = new Settings();
-                        var s = new XmlSerializer(settings.GetType());
-                        var s2 = (Settings)s.Deserialize(reader);
-                        if (s2 == null)
+                        var s = new XmlSerializer(typeof(Settings));
+                        var settings = (Settings)s.Deserialize(reader);
+                        if (settings == null)
                         {
                             Logging.WriteToEventLog(string.Format(Resources.ERROR_READ_SETTINGS, txtSettingsFile.Text, lblSettingsFile.Text), EventLogEntryType.Error);
                         }
-                        return s2;
+                        return settings;
                     }
                     catch (Exception)
                     {
@@ -1575,7 +1574,7 @@ namespace DownloadRates
                 }
 
                 // Any stored state other than "Maximized" is treated as Normal.
-                var fwState = (FormWindowState)(state.Equals("Maximized") ? FormWindowState.Maximized : FormWindowState.Normal);
+                var fwState = state.Equals("Maximized") ? FormWindowState.Maximized : FormWindowState.Normal;
                 switch (fwState)
                 {
                     case FormWindowState.Normal:
@@ -1647,23 +1646,23 @@ namespace DownloadRates
             if (config.IsInstalled == false)
             {
                 Logging.DisplayError(Resources.MSG_ACCPAC_NOT_INSTALLED);
-                Environment.Exit(2);
+                Environment.Exit((int)Logging.ExitCodes.Fail);
             }
             if (config.CanAccessSharedDataDirectory == false)
             {
                 Logging.DisplayError("You do not have access to the Sage 300 shared data folder.");
-                Environment.Exit(2);
+                Environment.Exit((int)Logging.ExitCodes.Fail);
             }
             if (string.IsNullOrWhiteSpace(config.ClientID))
             {
                 Logging.DisplayError("Error reading Sage 300 client license data.");
-                Environment.Exit(2);
+                Environment.Exit((int)Logging.ExitCodes.Fail);
             }
 
             if (UnlockChilkat() == false)
             {
                 // Chilkat error logged
-                Environment.Exit(2);
+                Environment.Exit((int)Logging.ExitCodes.Fail);
             }
 
             // Interactive starts finish in Form1_Activated, which _bDisplayed limits to one run;
@@ -1681,19 +1680,19 @@ namespace DownloadRates
                 if (!_licenseData.Activated())
                 {
                     Logging.DisplayError(string.Format(Resources.ERROR_INVALID_LICENSE_KEY, Application.ProductName));
-                    Environment.Exit(2);
+                    Environment.Exit((int)Logging.ExitCodes.Fail);
                 }
                 if (_licenseData.Expired())
                 {
                     Logging.DisplayError(string.Format(Resources.ERROR_LICENSE_EXPIRED, Application.ProductName));
-                    Environment.Exit(2);
+                    Environment.Exit((int)Logging.ExitCodes.Fail);
                 }
 
                 _currencyList = Helper.LoadCurrencyList();
                 if (_currencyList == null || _currencyList.CurrencyCodes.Count < 1)
                 {
                     Logging.DisplayError(Resources.MSG_NO_CURRENCYCODES);
-                    Environment.Exit(2);
+                    Environment.Exit((int)Logging.ExitCodes.Fail);
                 }
                 
                 LoadForm();
@@ -1702,7 +1701,7 @@ namespace DownloadRates
                 Enabled = true;
                 // Exit code 0 is returned whenever the run gets this far, whatever the log holds;
                 // the outcome is reported in the log and the e-mail.
-                Environment.Exit(0);
+                Environment.Exit((int)Logging.ExitCodes.Success);
             }
         }
 
@@ -1763,11 +1762,11 @@ namespace DownloadRates
                         var license = new License(_licenseData);
                         if (license.ShowDialog(Owner) == DialogResult.Cancel)
                         {
-                            Environment.Exit(2);
+                            Environment.Exit((int)Logging.ExitCodes.Fail);
                         }
                         if (!SaveLicense())
                         {
-                            Environment.Exit(2);
+                            Environment.Exit((int)Logging.ExitCodes.Fail);
                         }
                     }
                     int iDaysToExpire = 0;
@@ -1779,7 +1778,7 @@ namespace DownloadRates
                         {
                             if (ExpiredLicensePrompt() != DialogResult.Yes || !SaveLicense())
                             {
-                                Environment.Exit(2);
+                                Environment.Exit((int)Logging.ExitCodes.Fail);
                             }
                         }
                     }
@@ -1790,7 +1789,7 @@ namespace DownloadRates
                         {
                             if (!SaveLicense())
                             {
-                                Environment.Exit(2);
+                                Environment.Exit((int)Logging.ExitCodes.Fail);
                             }
                         }
                         // make sure
@@ -1800,7 +1799,7 @@ namespace DownloadRates
                             {
                                 if (ExpiredLicensePrompt() != DialogResult.Yes || !SaveLicense())
                                 {
-                                    Environment.Exit(2);
+                                    Environment.Exit((int)Logging.ExitCodes.Fail);
                                 }
                             }
                         }
@@ -2982,8 +2981,8 @@ namespace DownloadRates
 
         private void checkForProductUpdatesToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            var ad = new CheckForUpdates(Helper.BuildDate);
-            ad.ShowDialog();
+            var checkForUpdates = new CheckForUpdates(Helper.BuildDate);
+            checkForUpdates.ShowDialog();
         }
         /// <summary>
         /// The Global object is kept in a field for the life of the form. Unlock runs at load
