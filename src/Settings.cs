@@ -59,8 +59,8 @@ namespace DownloadRates
             Propagate = true;
             Delay = Properties.Settings.Default.DEFAULT_DELAY;
             MaximumDelay = Properties.Settings.Default.DEFAULT_MAXIMUM_DELAY;
-            RateOperator = 1;
-            DateMatch = 1;
+            RateOperator = (int)AccpacRateTable.RateOperators.Multiply;
+            DateMatch = (int)AccpacRateTable.DateMatching.Exact;
             CurrencyCodeMappings = new List<CurrencyCodeMapping>();
             Changed = false;
         }
@@ -80,15 +80,13 @@ namespace DownloadRates
             get => _currencyCodeMappings;
             set
             {
-                var result = _currencyCodeMappings == null ^ value == null;
-                if (result)
+                if (_currencyCodeMappings == null ^ value == null)
                 {
                     SetChanged(true);
                 }
                 else
                 {
-                    result = _currencyCodeMappings != null && value != null;
-                    if (result)
+                    if (_currencyCodeMappings != null && value != null)
                     {
                         IEqualityComparer<CurrencyCodeMapping> comparer = new CurrencyCodeMapping();
                         var changed = value.Except(_currencyCodeMappings, comparer).Any() || _currencyCodeMappings.Except(value, comparer).Any();
@@ -105,7 +103,7 @@ namespace DownloadRates
             get => _provider;
             set
             {
-                SetChanged((_provider != value));
+                SetChanged(_provider != value);
                 _provider = value;
 
                 switch (_provider)
@@ -227,7 +225,7 @@ namespace DownloadRates
             get => _loglevel;
             set
             {
-                SetChanged((_loglevel != value));
+                SetChanged(_loglevel != value);
                 _loglevel = value;
             }
         }
@@ -240,7 +238,7 @@ namespace DownloadRates
             {
                 if (_accpac != null)
                 {
-                    SetChanged((_accpac != value));
+                    SetChanged(_accpac != value);
                 }
                 else
                 {
@@ -257,15 +255,13 @@ namespace DownloadRates
             get => _currencyRates;
             set
             {
-                var result = _currencyRates == null ^ value == null;
-                if (result)
+                if (_currencyRates == null ^ value == null)
                 {
                     SetChanged(true);
                 }
                 else
                 {
-                    result = _currencyRates != null && value != null;
-                    if (result)
+                    if (_currencyRates != null && value != null)
                     {
                         IEqualityComparer<CurrencyRate> comparer = new CurrencyRate();
                         var changed = value.Except(_currencyRates, comparer).Any() || _currencyRates.Except(value, comparer).Any();
@@ -303,7 +299,7 @@ namespace DownloadRates
             {
                 if (_usfed != null)
                 {
-                    SetChanged((_usfed != value));
+                    SetChanged(_usfed != value);
                 }
                 else
                 {
@@ -322,7 +318,7 @@ namespace DownloadRates
             {
                 if (_currencylayer != null)
                 {
-                    SetChanged((_currencylayer != value));
+                    SetChanged(_currencylayer != value);
                 }
                 else
                 {
@@ -341,7 +337,7 @@ namespace DownloadRates
             {
                 if (_bankofaustralia != null)
                 {
-                    SetChanged((_bankofaustralia != value));
+                    SetChanged(_bankofaustralia != value);
                 }
                 else
                 {
@@ -360,7 +356,7 @@ namespace DownloadRates
             {
                 if (_monetaryauthorityofsingapore != null)
                 {
-                    SetChanged((_monetaryauthorityofsingapore != value));
+                    SetChanged(_monetaryauthorityofsingapore != value);
                 }
                 else
                 {
@@ -379,7 +375,7 @@ namespace DownloadRates
             {
                 if (_apilayer != null)
                 {
-                    SetChanged((_apilayer != value));
+                    SetChanged(_apilayer != value);
                 }
                 else
                 {
@@ -398,7 +394,7 @@ namespace DownloadRates
             {
                 if (_bankalmaghrib != null)
                 {
-                    SetChanged((_bankalmaghrib != value));
+                    SetChanged(_bankalmaghrib != value);
                 }
                 else
                 {
@@ -417,7 +413,7 @@ namespace DownloadRates
             {
                 if (_email != null)
                 {
-                    SetChanged((_email != value));
+                    SetChanged(_email != value);
                 }
                 else
                 {
@@ -434,7 +430,7 @@ namespace DownloadRates
             get => _propagate;
             set
             {
-                SetChanged((_propagate != value));
+                SetChanged(_propagate != value);
                 _propagate = value;
             }
         }
@@ -445,7 +441,7 @@ namespace DownloadRates
             get => _delay;
             set
             {
-                SetChanged((_delay != value));
+                SetChanged(_delay != value);
                 _delay = value;
             }
         }
@@ -456,7 +452,7 @@ namespace DownloadRates
             get => _maximumDelay;
             set
             {
-                SetChanged((_maximumDelay != value));
+                SetChanged(_maximumDelay != value);
                 _maximumDelay = value;
             }
         }
@@ -467,7 +463,7 @@ namespace DownloadRates
             get => _dateMatch;
             set
             {
-                SetChanged((_dateMatch != value));
+                SetChanged(_dateMatch != value);
                 _dateMatch = value;
             }
         }
@@ -478,7 +474,7 @@ namespace DownloadRates
             get => _rateOperator;
             set
             {
-                SetChanged((_rateOperator != value));
+                SetChanged(_rateOperator != value);
                 _rateOperator = value;
             }
         }
@@ -597,12 +593,12 @@ namespace DownloadRates
                 try
                 {
                     var applicationFolder = new CommonApplicationData(Application.CompanyName, Application.ProductName);
-                    var s = Path.Combine(applicationFolder.ApplicationFolderPath, "Logs");
-                    if (!Directory.Exists(s))
+                    var logFolder = Path.Combine(applicationFolder.ApplicationFolderPath, "Logs");
+                    if (!Directory.Exists(logFolder))
                     {
-                        Directory.CreateDirectory(s);
+                        Directory.CreateDirectory(logFolder);
                     }
-                    return s;
+                    return logFolder;
                 }
                 catch (Exception)
                 {
