@@ -25,11 +25,11 @@ namespace DownloadRates
             FirstDayOfLastMonth = LastDayOfLastMonth.AddDays(1.0 - LastDayOfLastMonth.Day);
         }
 
-            /// <summary>
-            /// Opening a second time does nothing. The header and detail views are composed both
-            /// ways so that writes to either are kept consistent.
-            /// </summary>
-            public void Open(AccpacLink accpac)
+        /// <summary>
+        /// Opening a second time does nothing. The header and detail views are composed both
+        /// ways so that writes to either are kept consistent.
+        /// </summary>
+        public void Open(AccpacLink accpac)
         {
             if (_bViewsOpen) return;
 

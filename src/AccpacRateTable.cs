@@ -346,10 +346,10 @@ namespace DownloadRates
         public void InsertAverageRates(Settings settings, Logging log, AccpacCurrencyViews v)
         {
             var saveNesting = log.Nesting;
-            // bCalcExists stays true until the first qualifying currency. This means that the
+            // bNoAverageRates stays true until the first qualifying currency. This means that the
             // start and finish messages, and the nesting change, appear only if some currency
             // qualifies.
-            var bCalcExists = true;
+            var bNoAverageRates = true;
             var bWriteRates = false;
             try
             {
@@ -359,14 +359,14 @@ namespace DownloadRates
                     // Disabled entries and entries without an average rate type are ignored
                     // silently.
                     if (!currencyRate.Enabled || string.IsNullOrEmpty(currencyRate.AverageRatetype)) continue;
-                    if (bCalcExists)
+                    if (bNoAverageRates)
                     {
                         log.Append(string.Format(Properties.Resources.MSG_STARTED,
                             "Inserting average rates into Sage 300"));
                         log.Nesting++;
                     }
 
-                    bCalcExists = false;
+                    bNoAverageRates = false;
 
                     var cmFunctional = MapCurrencyCode(currencyRate.Functional);
                     var cmSource = MapCurrencyCode(currencyRate.Source);
@@ -534,7 +534,7 @@ namespace DownloadRates
                     }
                 }
 
-                if (bCalcExists) return;
+                if (bNoAverageRates) return;
 
                 if (!bWriteRates)
                 {

@@ -29,9 +29,8 @@ namespace DownloadRates
         {
             if (View != null && views != null)
             {
-                var v = View;
-                var c = Composites(views);
-                v.Compose(ref c);
+                var composites = Composites(views);
+                View.Compose(ref composites);
             }
         }
 
@@ -49,27 +48,25 @@ namespace DownloadRates
         /// </summary>
         private object Composites(params AccpacViewHandle [] views)
         {
-            var n = View.CompositeNames;
-            if (n == null) return null;
-            if (n.Count < 1) return null;
-            var sv = new object[n.Count];
-            for (var i = 0; i < n.Count; i++)
+            var compositeNames = View.CompositeNames;
+            if (compositeNames == null) return null;
+            if (compositeNames.Count < 1) return null;
+            var composites = new object[compositeNames.Count];
+            for (var i = 0; i < compositeNames.Count; i++)
             {
-                sv[i] = null;
-                foreach (var vi in views)
+                foreach (var view in views)
                 {
-                    var s = n.Item(i).Trim();
-                    if (!vi.View.ViewID.Trim().Equals(s)) continue;
-                    sv[i] = vi.View;
+                    var viewId = compositeNames.Item(i).Trim();
+                    if (!view.View.ViewID.Trim().Equals(viewId)) continue;
+                    composites[i] = view.View;
                     break;
                 }
             }
 
-            var o = sv;
             // The COM name list is released before returning, and the array holds only views the
             // caller already owns.
-            if (Marshal.IsComObject(n)) Marshal.FinalReleaseComObject(n);
-            return o;
+            if (Marshal.IsComObject(compositeNames)) Marshal.FinalReleaseComObject(compositeNames);
+            return composites;
         }
 
         public void PutValue(int idx, object value, bool verify)

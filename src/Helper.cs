@@ -12,12 +12,12 @@ namespace DownloadRates
     {
         public static CurrencyList LoadCurrencyList()
         {
-            var settings_Path = Path.Combine(Application.StartupPath, "Currencies.xml");
+            var currencyListPath = Path.Combine(Application.StartupPath, "Currencies.xml");
             TextReader textReader = null;
             try
             {
                 var serializer = new XmlSerializer(typeof(CurrencyList));
-                textReader = new StreamReader(settings_Path);
+                textReader = new StreamReader(currencyListPath);
                 return (CurrencyList)serializer.Deserialize(textReader);
             }
             catch (Exception e)

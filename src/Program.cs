@@ -37,7 +37,6 @@ namespace DownloadRates
             object[] compArr = new object[compositeNames.Count];
             for (int i = 0; i < compositeNames.Count; i++)
             {
-                compArr[i] = null;
                 foreach (AccpacView compView in views)
                 {
                     string viewId = compositeNames.Item(i).Trim();
@@ -49,12 +48,10 @@ namespace DownloadRates
                 }
             }
 
-            object[] retn = compArr;
             // The name collection is a COM object; releasing it here frees it without waiting for
             // garbage collection.
             if (Marshal.IsComObject(compositeNames)) Marshal.FinalReleaseComObject(compositeNames);
-            compositeNames = null;
-            return retn;
+            return compArr;
         }
 
         public static string ViewDisplayKey(AccpacView view, int iKey)
