@@ -2102,17 +2102,17 @@ namespace DownloadRates
         private void PrintTextFileHandler(object sender, System.Drawing.Printing.PrintPageEventArgs ppeArgs)
         {
             var g = ppeArgs.Graphics;
-            var linesPerPage = 0;
+            var lineCount = 0;
             var leftMargin = ppeArgs.MarginBounds.Left;
             var topMargin = ppeArgs.MarginBounds.Top;
             string line = null;
-            var linesPerPageFloat = ppeArgs.MarginBounds.Height / txtLog.Font.GetHeight(g);
+            var linesPerPage = ppeArgs.MarginBounds.Height / txtLog.Font.GetHeight(g);
 
-            while (linesPerPage < linesPerPageFloat && (line = _readerLog.ReadLine()) != null)
+            while (lineCount < linesPerPage && (line = _readerLog.ReadLine()) != null)
             {
-                var yPos = topMargin + (linesPerPage * txtLog.Font.GetHeight(g));
+                var yPos = topMargin + (lineCount * txtLog.Font.GetHeight(g));
                 g.DrawString(line, txtLog.Font, Brushes.Black, leftMargin, yPos, new StringFormat());
-                linesPerPage++;
+                lineCount++;
             }
             ppeArgs.HasMorePages = (line != null);
         }

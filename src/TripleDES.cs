@@ -46,9 +46,9 @@ namespace DownloadRates
 
         public static byte[] StrToPassword(string str)
         {
-            var temp = str.Split();
+            var values = str.Split();
             var result = new List<byte>();
-            foreach (var s in temp)
+            foreach (var s in values)
             {
                 if (!string.IsNullOrEmpty(s))
                 {
